@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Building that loads the Shop scene on tap.
+/// </summary>
+public class ShopNavigator : MonoBehaviour 
+{
+	public GameObject shopPanel;
+	public GameObject gunsPanel;
+	public GameObject armorPanel;
+	private PanelManager panelManager;
+	public Image noise;
+	private RectTransform noiseRect;
+	// Use this for initialization
+	void Start () 
+	{
+		panelManager = FindObjectOfType<PanelManager> ();
+		noiseRect = noise.GetComponent<RectTransform> ();
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		
+	}
+
+	private void OnMouseOver()
+	{
+		if (Input.GetMouseButtonUp(0))
+		{
+			// Taps are ignored while any panel is open, so a click on a panel cannot reach the
+			// building behind it.
+			if (panelManager.openPanelsCount > 0)
+			{
+				return;
+			}
+			StartCoroutine(_transfer("onShop", "Shop"));	
+		}
+	}
+
+	private IEnumerator _transfer(string collectName, string sceneName)
+	{
+		Camera.main.GetComponent<Animator>().SetTrigger (collectName);
+		// Gives the camera animation 0.9 seconds before the scene loads.
+		yield return new WaitForSeconds(0.9f);
+		LoadManager.instance.loadScene (sceneName);
+	}
+
+	private IEnumerator _noise()
+	{
+		noiseRect.anchoredPosition = new Vector2(0, UnityEngine.Random.Range(-300, 300));
+		yield return new WaitForSeconds (0f);
+		StartCoroutine (_noise ());
+	}
+}
