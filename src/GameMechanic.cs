@@ -406,7 +406,7 @@ public class GameMechanic : MonoBehaviour
                 // Unlimited runs have no failure as such. They show the credits earned this run
                 // first, and the exit panel opens only after the reward popup closes.
                 FindObjectOfType<RewardPopUp>()
-                    .createRewardPanel(new RewardPopUp.RewardItemTypes[] { RewardPopUp.RewardItemTypes.Kr },
+                    .createRewardPanel(new RewardPopUp.RewardItemTypes[] { RewardPopUp.RewardItemTypes.Credits },
                         new int[] { (credits - PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits, 0)) },
                         true, () =>
                         {

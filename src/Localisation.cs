@@ -77,7 +77,7 @@ public class Localisation : MonoBehaviour
 
     public void activate()
     {
-        currentLocal = PlayerPrefsUtility.GetString(RegistryManager.localization);
+        currentLocal = PlayerPrefsUtility.GetString(RegistryManager.localization, "-");
 
         if (currentLocal == "-")
         {

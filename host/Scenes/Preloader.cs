@@ -1,0 +1,27 @@
+// The Preloader scene: Preloader (made first, so that its Start writes the first-run defaults
+// before the other Starts read them), the canvas and loader, and the root that outlives the scene
+// holding Weapons and SoundFXPlayer with its audio sources.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void Preloader()
+        {
+            Build.Go("Preloader").AddComponent<Preloader>();
+            Build.Canvas();
+            Common.Loader();
+            Build.MainCamera(new Vector3(0, 0, -10));
+
+            var root = Build.Go("Persistent");
+            var weapons = root.AddComponent<Weapons>();
+            weapons._weapons = new WeaponControl[0];
+
+            var sound = Build.Go("SoundFXPlayer", root.transform).AddComponent<SoundFXPlayer>();
+            sound.source = sound.gameObject.AddComponent<AudioSource>();
+            foreach (var field in typeof(SoundFXPlayer).GetFields())
+                if (field.FieldType == typeof(AudioClip)) field.SetValue(sound, Build.Clip(field.Name));
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Starts the game through the host on a fresh prefs file, as a player would, for the tests.
+using System;
+using System.IO;
+using Host;
+using UnityStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class Play
+    {
+        static Play() { Environment.SetEnvironmentVariable("LC_ALL", "en_US.UTF-8"); }
+
+        public static string NewPrefs()
+        {
+            return Path.Combine(Path.GetTempPath(), "zm-test-" + Guid.NewGuid().ToString("N") + ".json");
+        }
+
+        /// <summary>A first start on a new prefs file, or a later start on a given one.</summary>
+        public static Session Start(string prefs = null) { return new Session(prefs ?? NewPrefs()); }
+
+        /// <summary>Sets saved values before the app starts, as a player who played before has them.</summary>
+        public static void Prefs(string prefs, Action write)
+        {
+            Engine.PrefsPath = prefs;
+            write();
+        }
+
+        /// <summary>From the loading screen into the scene it loads.</summary>
+        public static void ThroughLoader(Session s)
+        {
+            s.Wait(0.2f);
+            s.Run("tap");
+            s.Wait(0.2f);
+        }
+
+        /// <summary>A player who ended the tutorial before, now in Base.</summary>
+        public static Session AtBase(string prefs = null)
+        {
+            prefs = prefs ?? NewPrefs();
+            Prefs(prefs, () => PlayerPrefsUtility.SetEncryptedInt(RegistryManager.tutorialEnd, 1));
+            var s = Start(prefs);
+            ThroughLoader(s);
+            Assert.Equal("Base", s.Scene);
+            return s;
+        }
+    }
+}
