@@ -13,15 +13,15 @@ namespace Host
             Common.Reset();
             Engine.RegisterScene("Preloader", Preloader);
             Engine.RegisterScene("Base", Base);
-            Engine.RegisterScene("Shop", Bare);
-            Engine.RegisterScene("LevelChoser", Bare);
-            Engine.RegisterScene("Game", Bare);
-            Engine.RegisterScene("Mine", Bare);
-            Engine.RegisterScene("Refinery", Bare);
+            Engine.RegisterScene("Shop", Shop);
+            Engine.RegisterScene("LevelChoser", LevelChoser);
+            Engine.RegisterScene("Game", Game);
+            Engine.RegisterScene("Mine", Mine);
+            Engine.RegisterScene("Refinery", Refinery);
         }
 
         /// <summary>A scene whose contents are not built yet: its canvas and loader only.</summary>
-        static void Bare()
+        internal static void Bare()
         {
             var canvas = Build.Canvas();
             Common.Loader();
