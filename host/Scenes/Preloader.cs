@@ -16,7 +16,7 @@ namespace Host
 
             var root = Build.Go("Persistent");
             var weapons = root.AddComponent<Weapons>();
-            weapons._weapons = new WeaponControl[0];
+            weapons._weapons = WeaponPrefabs();
 
             var sound = Build.Go("SoundFXPlayer", root.transform).AddComponent<SoundFXPlayer>();
             sound.source = sound.gameObject.AddComponent<AudioSource>();
