@@ -42,10 +42,13 @@ namespace Host
 
         public void Wait(float seconds) { Frames(Math.Max(1, (int)Math.Round(seconds * 60f))); }
 
-        /// <summary>The active object at a name or the end of its path, or null.</summary>
+        /// <summary>The active object at a name or the end of its path (NAME#N: the Nth of several), or null.</summary>
         public static GameObject Find(string path)
         {
-            return Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && Engine.PathMatches(g, path));
+            int hash = path.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+            else n = 1;
+            return Engine.LiveObjects().Where(g => g.activeInHierarchy && Engine.PathMatches(g, path)).Skip(n - 1).FirstOrDefault();
         }
 
         public string Run(string line)
