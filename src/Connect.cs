@@ -29,6 +29,7 @@ public class Connect : MonoBehaviour {
     private string backupURL = string.Empty;
 
     public void sendBackup(string backup) {
+        StartCoroutine(sendBackupToServer(backup));
     }
 
     IEnumerator sendBackupToServer(string backup) {
@@ -37,7 +38,7 @@ public class Connect : MonoBehaviour {
 
         form.AddField("backup", backup);
 
-        // backupURL stays empty in the shown code, and nothing shown starts this coroutine.
+        // backupURL stays empty in the shown code.
         WWW www = new WWW(backupURL, form);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))

@@ -140,7 +140,7 @@ public class RegistryManager : MonoBehaviour {
         backup += "&";
 
         for (byte i = 0; i < stringFields.Length; i += 1) {
-            // A string value holding ';' or '&' would break the split when it is restored.
+            // A string value holding ';' would break the split when it is restored.
             backup += stringFields[i] + ":" + PlayerPrefsUtility.GetEncryptedString(stringFields[i]) + ";";
         }
 
@@ -161,8 +161,8 @@ public class RegistryManager : MonoBehaviour {
         var backups = input.Split('&');
 
         var intFields = backups[0].Split(';');
-        var stringFields = backups[1].Split(';');
-        var boolFields = backups[2].Split(';');
+        var stringFields = string.Join("&", backups, 1, backups.Length - 2).Split(';');
+        var boolFields = backups[backups.Length - 1].Split(';');
 
 
         for (byte i = 0; i < intFields.Length - 1; i += 1) {
