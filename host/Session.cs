@@ -21,6 +21,9 @@ namespace Host
         /// <summary>Starts the app on a prefs file: builds the scenes, loads Preloader and runs its first frame.</summary>
         public Session(string prefsPath)
         {
+            // Saved dates and numbers are written and read in one culture, whatever the locale; the
+            // locale only picks the game's language.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Engine.Reset();
             Engine.PrefsPath = Path.GetFullPath(prefsPath);
             AudioCenter.Loaded.Clear();
