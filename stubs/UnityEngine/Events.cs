@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Events. A persistent call (what the inspector wires:
-// a target object, a method name and an optional fixed argument) is copied with its event by
-// Instantiate and pointed at the copy; runtime listeners are not copied, as in the engine.
+// a target object, a method name and an optional fixed argument; a method without parameters may
+// also take an event that has one) is copied with its event by Instantiate and pointed at the
+// copy; runtime listeners are not copied, as in the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +26,9 @@ namespace UnityEngine.Events
             if (target == null) return;
             object[] args = hasArgument ? new[] { argument } : eventArgs;
             var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-            method.Invoke(target, args);
+                .Where(m => m.Name == methodName).OrderBy(m => m.GetParameters().Length != args.Length)
+                .First(m => m.GetParameters().Length == args.Length || m.GetParameters().Length == 0);
+            method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
         }
     }
 
