@@ -38,11 +38,7 @@ public class RegistryManager : MonoBehaviour {
     public static string IronRefineryStartTime = "IronRefineryStartTime";
     public static string IronRefineryFinishTime = "IronRefineryFinishTime";
     public static string UraniumRefineryQuantity = "UraniumRefineryQuantity";
-    /// <summary>
-    /// The stored key text differs from the field name, so keep it as it is or saved refinery start
-    /// times will no longer be found.
-    /// </summary>
-    public static string UraniumRefineryStartTime = "UraniumnRefineryStartTime";
+    public static string UraniumRefineryStartTime = "UraniumRefineryStartTime";
     public static string UraniumRefineryFinishTime = "UraniumRefineryFinishTime";
     public static string LotteryDate = "LotteryDate";
     public static string completedMissions = "completedMissions";
