@@ -53,6 +53,8 @@ namespace Host
             var start = Panel(r, t, "StartPanel", "startPanel");
             r.startButtonCG = start.GetComponent<CanvasGroup>();
             r.startRefineAnim = start.gameObject.AddComponent<Animator>();
+            r.startRefineAnim.AddEvent("slider_down", 0.5f, r, "disableStartPanel");
+            r.startRefineAnim.AddEvent("slider_up", 0.5f, r, "disableFinishPanel");
             r.slider = Build.Ui("Amount", start, typeof(Slider)).GetComponent<Slider>();
             r.slider.wholeNumbers = true;
             r.arrows = Build.Ui("Arrows", start, typeof(Image), typeof(CanvasGroup)).GetComponent<CanvasGroup>();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Camera (a plain pinhole projection), and, as plain records that
 // nothing depends on, Animator, Animation, ParticleSystem, AudioSource, AudioClip, Sprite,
-// Material and Renderer. A record keeps what was asked of it so that a test can read it.
+// Material and Renderer. A record keeps what was asked of it so that a test can read it; an
+// Animator also calls the animation events that the host gives it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,14 @@ namespace UnityEngine
         /// <summary>The triggers set on this animator, in order.</summary>
         public readonly List<string> Triggers = new List<string>();
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public void SetTrigger(string name) { Triggers.Add(name); }
+        readonly List<(string trigger, float seconds, MonoBehaviour target, string method)> events = new List<(string, float, MonoBehaviour, string)>();
+        /// <summary>Not a Unity API: an animation event, called as the clip that a trigger plays would call it.</summary>
+        public void AddEvent(string trigger, float seconds, MonoBehaviour target, string method) { events.Add((trigger, seconds, target, method)); }
+        public void SetTrigger(string name)
+        {
+            Triggers.Add(name);
+            foreach (var e in events) if (e.trigger == name) Engine.Invoke(e.target, e.method, e.seconds, -1f);
+        }
         public void ResetTrigger(string name) { Triggers.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
