@@ -15,7 +15,6 @@ namespace Tests
 
         /// <summary>
         /// A player past the tutorial, with saved completions and owned weapons, on the mission screen.
-        /// Base has no way there yet, so the test loads the scene itself once in Base.
         /// </summary>
         static Session AtMissions(string prefs = null, string completed = "-1", string weapons = PistolAndShotgun)
         {
@@ -25,9 +24,7 @@ namespace Tests
                 PlayerPrefsUtility.SetEncryptedString(RegistryManager.completedMissions, completed);
                 PlayerPrefsUtility.SetEncryptedString(RegistryManager.weapons, weapons);
             });
-            var s = Play.AtBase(prefs);
-            UnityEngine.SceneManagement.SceneManager.LoadScene("LevelChoser");
-            s.Wait(0.1f);
+            var s = Play.Into("BattleField", prefs);
             Assert.Equal("LevelChoser", s.Scene);
             return s;
         }
@@ -81,8 +78,9 @@ namespace Tests
             s.Run("tap BackToBase");
             Play.ThroughLoader(s);
             Assert.Equal("Base", s.Scene);
-            UnityEngine.SceneManagement.SceneManager.LoadScene("LevelChoser");
-            s.Wait(0.1f);
+            s.Run("tap BattleField");
+            s.Wait(1f);
+            Play.ThroughLoader(s);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<MissionControl>());
         }
 

@@ -36,6 +36,18 @@ namespace Tests
             s.Wait(0.2f);
         }
 
+        /// <summary>A player past the tutorial and today's lottery taps a Base building (Shop, BattleField, Mines, Refinery) and goes in.</summary>
+        public static Session Into(string building, string prefs = null)
+        {
+            prefs = prefs ?? NewPrefs();
+            Prefs(prefs, () => PlayerPrefsUtility.SetEncryptedString(RegistryManager.LotteryDate, DateTime.UtcNow.ToString()));
+            var s = AtBase(prefs);
+            s.Run("tap " + building);
+            s.Wait(1f);
+            ThroughLoader(s);
+            return s;
+        }
+
         /// <summary>A player who ended the tutorial before, now in Base.</summary>
         public static Session AtBase(string prefs = null)
         {

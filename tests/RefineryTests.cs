@@ -12,15 +12,6 @@ namespace Tests
     {
         const string Start = "IronRefineryStartTime", Finish = "IronRefineryFinishTime";
 
-        // Until Base has its buildings the Refinery is loaded straight from Base, a test-side step;
-        // the lead will switch this to tapping the refinery building.
-        static void ToRefinery(Session s)
-        {
-            SceneManager.LoadScene("Refinery");
-            s.Wait(0.2f);
-            Assert.Equal("Refinery", s.Scene);
-        }
-
         static Session InRefinery(string prefs = null, int ironOre = -1, int diamonds = -1)
         {
             prefs = prefs ?? Play.NewPrefs();
@@ -29,8 +20,8 @@ namespace Tests
                 if (ironOre >= 0) PlayerPrefsUtility.SetEncryptedInt(RegistryManager.IronOre, ironOre);
                 if (diamonds >= 0) PlayerPrefsUtility.SetEncryptedInt(RegistryManager.Diamonds, diamonds);
             });
-            var s = Play.AtBase(prefs);
-            ToRefinery(s);
+            var s = Play.Into("Refinery", prefs);
+            Assert.Equal("Refinery", s.Scene);
             return s;
         }
 
@@ -137,7 +128,9 @@ namespace Tests
             s.Run("tap Back");
             Play.ThroughLoader(s);
             Assert.Equal("Base", s.Scene);
-            ToRefinery(s);
+            s.Run("tap Refinery");
+            s.Wait(1f);
+            Play.ThroughLoader(s);
             Assert.Matches(@"TimeLeft: 0:19:\d", s.Show());
             s.Run("quit");
 
