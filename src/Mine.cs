@@ -121,24 +121,16 @@ public class Mine : MonoBehaviour
 
         multiplierPanel.transform.GetChild(2).GetComponent<Text>().text = Localisation.instance.localDictionary["mine_double_message"];
 
-        // Resumes a multiplier started before the scene was left. The remaining time is taken as
-        // of the last visit, then the time since the multiplier started is subtracted; e.g. 180 s
-        // window, started 100 s before the last visit and 150 s ago gives 80 left, and 80 < 150 so
-        // no coroutine starts.
+        // Resumes a multiplier started before the scene was left for what is left of its window.
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) != string.Empty) {
             var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
             int seconds1 = (int)dt1.TotalSeconds;
-            
-            // Requires LastMineVisit to be set whenever StartMultiplier is; an empty string here
-            // makes DateTime.Parse throw.
-            var dt2 = DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty)) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
-            int seconds2 = (int)dt2.TotalSeconds;
 
-            leftMultiplierSeconds = multiplierTime - seconds2;
+            leftMultiplierSeconds = multiplierTime - seconds1;
             
-            if (leftMultiplierSeconds >= seconds1) {
-                // This only schedules the reset back to 1; multiplier is not set to 2 here.
-                StartCoroutine(disableMultiplayer(leftMultiplierSeconds - seconds1));
+            if (leftMultiplierSeconds > 0) {
+                multiplier = 2;
+                StartCoroutine(disableMultiplayer(leftMultiplierSeconds));
             }
         }
 
