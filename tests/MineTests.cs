@@ -86,7 +86,7 @@ namespace Tests
             int collected = PlayerPrefsUtility.GetEncryptedInt("IronOreCollected");
             foreach (var key in new[] { RegistryManager.LastMineVisit, "StartMultiplier" })
                 PlayerPrefsUtility.SetEncryptedString(key, DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(key)).AddSeconds(-600).ToString());
-            SceneManager.LoadScene("Mine");
+            SceneManager.LoadScene("Mine"); // from Base directly, as in InMine
             s.Wait(0.1f);
             Assert.InRange(Num("IronCollected") - collected, 6, 9);
         }
