@@ -11,14 +11,11 @@ namespace Tests
 {
     public class MineTests
     {
-        /// <summary>Base has no buildings yet, so the Mine is loaded from Base directly; the lead makes it a tap on the mine building.</summary>
         static Session InMine(Action before = null)
         {
             string prefs = Play.NewPrefs();
             if (before != null) Play.Prefs(prefs, before);
-            var s = Play.AtBase(prefs);
-            SceneManager.LoadScene("Mine");
-            s.Wait(0.1f);
+            var s = Play.Into("Mines", prefs);
             Assert.Equal("Mine", s.Scene);
             return s;
         }
@@ -40,10 +37,9 @@ namespace Tests
         {
             var s = InMine();
             int start = Num("IronHealth");
-            for (int i = 0; i < 4; i++) s.Run("tap");
-            Assert.InRange(Num("IronHealth") - start, 79, 81);
-            s.Run("tap");
+            for (int i = 0; i < 5; i++) s.Run("tap");
             Assert.Equal("1", Text("IronCollected"));
+            Assert.InRange(Num("IronHealth") - start, 0, 2);
             int pct = Num("IronHealth");
             s.Run("wait 3");
             Assert.True(Num("IronHealth") > pct);
@@ -86,16 +82,18 @@ namespace Tests
             int collected = PlayerPrefsUtility.GetEncryptedInt("IronOreCollected");
             foreach (var key in new[] { RegistryManager.LastMineVisit, "StartMultiplier" })
                 PlayerPrefsUtility.SetEncryptedString(key, DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(key)).AddSeconds(-600).ToString());
-            SceneManager.LoadScene("Mine"); // from Base directly, as in InMine
-            s.Wait(0.1f);
+            s.Run("tap Mines");
+            s.Wait(1f);
+            Play.ThroughLoader(s);
             Assert.InRange(Num("IronCollected") - collected, 6, 9);
         }
 
+        // The tap that leaves the loading screen ends in the Mine, so it is the first hit.
         [Theory]
-        [InlineData(1, 4, "0", "80%")]
-        [InlineData(1, 5, "1", "0%")]
-        [InlineData(3, 2, "1", "0%")]
-        [InlineData(3, 3, "1", "60%")]
+        [InlineData(1, 4, "0", "90%")]
+        [InlineData(1, 5, "1", "10%")]
+        [InlineData(3, 2, "1", "30%")]
+        [InlineData(3, 3, "1", "90%")]
         public void ABlockBreaksIntoOneOrePerHealthsWorthOfTaps(int touchLevel, int taps, string ore, string left)
         {
             var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronTouchLevel", touchLevel); });
@@ -142,9 +140,9 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(100, 0, true, "40%")]
-        [InlineData(178, 3.5f, false, "20%")]
-        [InlineData(400, 0, false, "20%")]
+        [InlineData(100, 0, true, "60%")]
+        [InlineData(178, 3.5f, false, "40%")]
+        [InlineData(400, 0, false, "30%")]
         public void TheAdsMultiplierLastsTheRestOfItsWindowOnTheNextVisit(int adAgo, float wait, bool counting, string afterTap)
         {
             var s = InMine(() =>

@@ -10,17 +10,12 @@ namespace Tests
 {
     public class ShopTests
     {
-        /// <summary>
-        /// A player who ended the tutorial, in the Shop. Until Base has its buildings, the Shop is
-        /// loaded from Base by a test-side step instead of tapping the shop building.
-        /// </summary>
+        /// <summary>A player who ended the tutorial, in the Shop.</summary>
         static Session AtShop(string prefs = null, System.Action saved = null)
         {
             prefs = prefs ?? Play.NewPrefs();
             if (saved != null) Play.Prefs(prefs, saved);
-            var s = Play.AtBase(prefs);
-            Engine.Call(() => UnityEngine.SceneManagement.SceneManager.LoadScene("Shop"));
-            s.Wait(0.2f);
+            var s = Play.Into("Shop", prefs);
             Assert.Equal("Shop", s.Scene);
             return s;
         }
