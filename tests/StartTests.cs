@@ -44,8 +44,7 @@ namespace Tests
         public void ASecondStartKeepsWhatWasSaved()
         {
             string prefs = Play.NewPrefs();
-            var first = Play.Start(prefs);
-            Play.ThroughLoader(first);
+            var first = Play.AtBase(prefs);
             PlayerPrefsUtility.SetEncryptedInt(RegistryManager.Credits, 1234);
             first.Run("quit");
 

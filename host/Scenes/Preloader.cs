@@ -1,7 +1,8 @@
 // The Preloader scene: Preloader (made first, so that its Start writes the first-run defaults
 // before the other Starts read them), the canvas and loader, and the root that outlives the scene
-// holding Weapons and SoundFXPlayer with its audio sources.
+// holding Weapons, SoundFXPlayer with its audio sources, and Tutorial with its TutorialPanel.
 using UnityEngine;
+using UnityStandIn;
 
 namespace Host
 {
@@ -22,6 +23,20 @@ namespace Host
             sound.source = sound.gameObject.AddComponent<AudioSource>();
             foreach (var field in typeof(SoundFXPlayer).GetFields())
                 if (field.FieldType == typeof(AudioClip)) field.SetValue(sound, Build.Clip(field.Name));
+
+            var tutorial = Build.Go("Tutorial", root.transform);
+            var panel = tutorial.AddComponent<TutorialPanel>();
+            tutorial.AddComponent<Tutorial>().popupPanel = panel;
+            Build.Set(panel, "teacherAva", Build.Image(tutorial.transform, "TeacherAva"));
+            Build.Set(panel, "avaSprites", Build.Sprites("Teacher", "TeacherBlink"));
+            Build.Set(panel, "helpPanelPrefab", Engine.Prefab(() =>
+            {
+                var help = Build.Ui("HelpPanel", null);
+                var button = Build.Button(help.transform, "Help").transform;
+                Build.Text(button, "HelpText");
+                Build.Text(button, "HelpTap");
+                return help;
+            }));
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Host
             shop.toWeaponButton = Build.Button(buttons.transform, "ToWeapons", shop, "openWeapon");
             shop.toWeaponButtonText = Build.Text(shop.toWeaponButton.transform, "ToWeaponsText");
             shop.toBaseButton = Build.Button(buttons.transform, "Exit", shop, "toBase", 0);
-            shop.exitButtonText = Build.Text(shop.toBaseButton.transform, "ExitText");
+            shop.exitButtonText = Labelled(shop.toBaseButton, "ExitText");
             shop.toBaseInStuffButton = Build.Button(buttons.transform, "ExitBoosters", shop, "toBase", 1);
             shop.exitArmorButtonText = Build.Text(shop.toBaseInStuffButton.transform, "ExitBoostersText");
 
