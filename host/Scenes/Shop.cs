@@ -70,8 +70,8 @@ namespace Host
                 data[i].res1Type = ResType.Iron;
                 data[i].res2Type = ResType.Uranium;
                 data[i].credits = 1500 + 500 * i;
-                data[i].res1 = 30 + 10 * i;
-                data[i].res2 = 3 + i;
+                data[i].res1 = 20 + 5 * i;
+                data[i].res2 = 2;
                 data[i].diamonds = 5 + 2 * i;
                 shop.boosterButtons[i] = Build.Button(card.transform, name + "Buy", shop, "buyBooster", i);
                 shop.upgradeBoosterButtons[i] = Build.Button(card.transform, name + "Upgrade", shop, "upgradeBooster", i);
