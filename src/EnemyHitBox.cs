@@ -31,8 +31,6 @@ public class EnemyHitBox : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            gameMechanic.enemyStay -= 1;
-
             // Ramming the drone costs it a third of this enemy's max health, and the enemy takes
             // its full health as damage, so it always dies.
             enemy.playerControl.droneHitPoints -= enemy.Health / 3f;

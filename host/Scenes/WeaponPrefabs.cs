@@ -1,6 +1,8 @@
 // The weapon prefabs that Weapons keeps (ids equal to their index): prices, base stats and the
 // level-1 current values as the inspector holds them, icons, an AudioSource, and a projectile
 // prefab whose child 0 holds ProjectileParams (the rocket's with its smoke child and explosion).
+// A projectile starts 5.5 above the gun, on the tunnel's axis: its hit box sits 6 below, on the
+// rifle's line of fire, and a pellet's spin about its axis sweeps the hit box along the wall.
 using UnityEngine;
 using UnityStandIn;
 
@@ -61,6 +63,7 @@ namespace Host
                 fly.impactFX = Build.Clip(name + "Impact");
                 var hitBox = Build.Go("HitBox", fly.transform, typeof(BoxCollider));
                 hitBox.tag = "Projectile";
+                hitBox.transform.localPosition = new Vector3(0, -6, 0);
                 hitBox.GetComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1f);
                 var p = hitBox.AddComponent<ProjectileParams>();
                 p.projectileType = type;
