@@ -1,3 +1,5 @@
+// The battle (jobs 9 and 10) through the host's Game scene: the player's turning, firing and taps,
+// and the rules they rest on (mission ends, waves, weapons, the base and the drone, boosters, pause).
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -17,9 +19,10 @@ namespace Tests
 
         /// <summary>
         /// Stands for the mission screen until the LevelChoser scene lands: from Base, keeps a
-        /// MissionControl, chooses the mission and the two weapons, and loads the battle.
+        /// MissionControl, chooses the mission and the two weapons, and loads the battle (with
+        /// jumpers only where a test asks for them).
         /// </summary>
-        static Session Battle(int mission, int weapon1 = 0, int weapon2 = 1, float spawnEvery = 2f, string prefs = null)
+        static Session Battle(int mission, int weapon1 = 0, int weapon2 = 1, float spawnEvery = 2f, string prefs = null, int jumpers = 0)
         {
             Random.InitState(mission + 1);
             var s = Play.AtBase(prefs);
@@ -31,6 +34,7 @@ namespace Tests
             SceneManager.LoadScene("Game");
             s.Frames(1);
             GM.enemyCooldownTime = spawnEvery;
+            GM.jumperSpawnChance = jumpers;
             s.Frames(1);
             return s;
         }
@@ -51,11 +55,15 @@ namespace Tests
         /// <summary>The creature's turn from the line of fire, -180 to 180 degrees.</summary>
         static float Angle(Enemy e) { return (e.transform.eulerAngles.z + 540f) % 360f - 180f; }
 
-        /// <summary>Turns the tunnel with A or D until the creature is in (or well out of) the line of fire.</summary>
+        /// <summary>Turns the tunnel with the stick until the creature is in (or well out of) the line of fire.</summary>
         static void Aim(Session s, Enemy e, bool onIt = true)
         {
-            for (int i = 0; i < 100 && (onIt ? Mathf.Abs(Angle(e)) > 2.5f : Mathf.Abs(Angle(e)) < 90f); i++)
-                s.Run((Angle(e) > 0) == onIt ? "key D 0.02" : "key A 0.02");
+            for (int i = 0; i < 300 && (onIt ? Mathf.Abs(Angle(e)) > 1.5f : Mathf.Abs(Angle(e)) < 90f); i++)
+            {
+                s.Run((Angle(e) > 0) == onIt ? "stick 1" : "stick -1");
+                s.Frames(1);
+            }
+            s.Run("stick 0");
             Assert.Equal(onIt, InLine(e));
         }
 
@@ -84,7 +92,11 @@ namespace Tests
             Assert.Contains("EnemyCount: 8", s.Show());
             s.Run("stick 1");
             s.Run("fire on");
-            for (int i = 0; i < 60 && Session.Find("RewardPanel(Clone)") == null; i++) s.Run("wait 1");
+            for (int i = 0; i < 60 && Session.Find("RewardPanel(Clone)") == null; i++)
+            {
+                s.Run("wait 1");
+                if (Session.Find("NextWave") != null) s.Run("tap NextWave");
+            }
             Assert.Equal(5, GM.enemyKilled);
             string reward = s.Show();
             foreach (var amount in new[] { 2000, 20, 2, 5 }) Assert.Contains("RewardAmount: " + amount + "\n", reward);
@@ -138,7 +150,7 @@ namespace Tests
         public void EachMissionTypeEndsAsItsRuleSays(int mission, bool kill, string end)
         {
             var s = Battle(mission, spawnEvery: 0.2f);
-            if (mission == 12) { s.Wait(1); foreach (var e in Alive) e.hitBox.getHit(100); }
+            if (mission == 12) { s.Wait(1); foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(100); }
             Assert.Equal(end, PlayOut(s, kill));
             var gm = GM;
             int credits = PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits);
@@ -186,7 +198,7 @@ namespace Tests
             var s = Battle(1, weapon1: weapon, spawnEvery: 0.3f);
             s.Run("wait 0.5");
             GM.enemyCooldownTime = 100f;
-            var creatures = Alive;
+            var creatures = Alive.OrderBy(e => -e.transform.localPosition.y).ToArray();
             Assert.True(creatures.Length >= 2);
             var target = creatures[0];
             var aside = creatures[1];
@@ -250,8 +262,7 @@ namespace Tests
         [Fact]
         public void AJumperClingsToTheDroneUntilTappedToDeath()
         {
-            var s = Battle(1, spawnEvery: 1f);
-            GM.jumperSpawnChance = 101;
+            var s = Battle(1, jumpers: 101);
             for (int i = 0; i < 20 && Session.Find("TapPanel") == null; i++) s.Run("wait 0.5");
             Assert.Contains("TapText: Tap the screen", s.Show());
             s.Run("wait 1.6");
@@ -300,22 +311,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TheZoomButtonNarrowsTheViewOnlyWhileHeld()
+        {
+            var s = Battle(1);
+            s.Run("hold Zoom 0.2");
+            Assert.True(Camera.main.fieldOfView < 50f);
+            s.Run("wait 1");
+            Assert.Equal(60f, Camera.main.fieldOfView);
+        }
+
+        [Fact]
         public void PauseStopsTheBattleAndShowsTheGoalsProgress()
         {
             var s = Battle(0);
             var e = Creature(s);
             Aim(s, e);
             s.Run("key X");
-            s.Run("wait 0.5");
+            s.Run("wait 0.1");
+            var moving = Creature(s);
             s.Run("key Escape");
             Assert.Contains("MissionGoal: Enemies killed—1/5", s.Show());
-            var moving = Alive.First();
-            float y = moving.transform.localPosition.y;
-            s.Run("wait 1");
+            float y = moving.transform.localPosition.y, angle = Angle(moving);
+            s.Run("key D 0.5");
             Assert.Equal(y, moving.transform.localPosition.y);
+            Assert.Equal(angle, Angle(moving));
             s.Run("key Escape");
-            s.Run("wait 0.5");
+            s.Run("key D 0.5");
             Assert.NotEqual(y, moving.transform.localPosition.y);
+            Assert.NotEqual(angle, Angle(moving));
             s.Run("tap Pause");
             Assert.NotNull(Session.Find("PauseMenu"));
             s.Run("tap Resume");

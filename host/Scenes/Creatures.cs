@@ -2,7 +2,8 @@
 // two bosses and the bosses' minion), the reward popup's panel and item, the resource icon and the
 // fire barrel. A creature is spawned at scale 0.1 on the field's axis and turned about z: child 0
 // is its hit box (tagged Enemy), 60 below its centre, so 6 units off the axis, on the gun's ray at
-// angle 0; child 1 its mesh with the crawl Animator and the health Image; child 2 the explosion.
+// angle 0, and 5 wide (about 48 degrees of the tunnel, so that a sweeping rifle finds it); child 1
+// its mesh with the crawl Animator and the health Image; child 2 the explosion.
 // A boss stands on the axis, its own box (tagged Boss) wide enough to fill the tunnel.
 using UnityEngine;
 using UnityStandIn;

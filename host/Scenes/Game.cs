@@ -69,7 +69,6 @@ namespace Host
             gm.healthArrow = Build.Ui("HealthArrow", canvas, typeof(Image));
             gm.EnemyLeft = Build.Text(canvas, "EnemyLeft");
             gm.enemyCountText = Build.Text(canvas, "EnemyCount");
-            gm.waveCountText = Build.Text(canvas, "WaveCount");
             gm.bossHealth = Build.Ui("BossHealth", canvas);
             gm.bossHealth.tag = "BossHealthBar";
             Build.Image(gm.bossHealth.transform, "BossHealthFill");
