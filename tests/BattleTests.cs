@@ -3,7 +3,6 @@
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
@@ -18,24 +17,31 @@ namespace Tests
         static float Fill(string name) { return Session.Find(name).GetComponent<Image>().fillAmount; }
 
         /// <summary>
-        /// Stands for the mission screen until the LevelChoser scene lands: from Base, keeps a
-        /// MissionControl, chooses the mission and the two weapons, and loads the battle (with
-        /// jumpers only where a test asks for them).
+        /// From Base through the mission screen into the battle, with the missions before this one
+        /// done and the two weapons chosen (and jumpers only where a test asks for them).
         /// </summary>
         static Session Battle(int mission, int weapon1 = 0, int weapon2 = 1, float spawnEvery = 2f, string prefs = null, int jumpers = 0)
         {
             Random.InitState(mission + 1);
-            var s = Play.AtBase(prefs);
-            PlayerPrefsUtility.SetEncryptedInt(RegistryManager.weapon1, weapon1);
-            PlayerPrefsUtility.SetEncryptedInt(RegistryManager.weapon2, weapon2);
-            var control = new GameObject("MissionControl").AddComponent<MissionControl>();
-            s.Frames(1);
-            control.setMissionParams(mission);
-            SceneManager.LoadScene("Game");
+            prefs = prefs ?? Play.NewPrefs();
+            Play.Prefs(prefs, () =>
+            {
+                if (mission > 0) PlayerPrefsUtility.SetEncryptedString(RegistryManager.completedMissions, string.Join("/", Enumerable.Range(0, System.Math.Min(mission, 12))));
+                PlayerPrefsUtility.SetEncryptedInt(RegistryManager.weapon1, weapon1);
+                PlayerPrefsUtility.SetEncryptedInt(RegistryManager.weapon2, weapon2);
+            });
+            var s = Play.Into("BattleField", prefs);
+            s.Run(mission == 12 ? "tap SpecialMission" : "tap Mission" + mission);
+            s.Run("tap StartMission");
+            s.Wait(1f);
+            // The tap that leaves the loading screen: the battle is loaded on the press.
+            InputDriver.SetPointer(true, new Vector2(960, 540));
             s.Frames(1);
             GM.enemyCooldownTime = spawnEvery;
             GM.jumperSpawnChance = jumpers;
+            InputDriver.SetPointer(false, new Vector2(960, 540));
             s.Frames(1);
+            Assert.Equal("Game", s.Scene);
             return s;
         }
 
@@ -155,7 +161,7 @@ namespace Tests
             var gm = GM;
             int credits = PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits);
             bool won = end == "Mission complete!";
-            Assert.Equal(won, PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions) == mission.ToString());
+            Assert.Equal(won, PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions).Split('/').Last() == mission.ToString());
             if (mission == 12) Assert.True(credits > 30000 && credits == gm.credits);
             else Assert.Equal(won ? 30000 + int.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.currentMissionReward).Split('/')[0].Split(':')[1]) : 30000, credits);
             if (won) return;

@@ -53,7 +53,7 @@ namespace Tests
 
             s.Run("tap SimpleCreature(Clone)");
             string info = s.Show();
-            Assert.Contains("Health: 3\n", info);
+            Assert.Contains("Health: 1\n", info);
             Assert.Contains("Speed: 1\n", info);
             Assert.Contains("Power: 1\n", info);
             Assert.Contains("Description: A common crawler", info);
@@ -143,7 +143,7 @@ namespace Tests
 
             s.Run("tap CaptureCreature(Clone)");
             string info = s.Show();
-            Assert.Contains("Health: 4\nSpeedLabel: Speed\nSpeed: 0.8\nPowerLabel: Power\nPower: 0\n", info);
+            Assert.Contains("Health: 2\nSpeedLabel: Speed\nSpeed: 0.7\nPowerLabel: Power\nPower: 0\n", info);
             Assert.Contains("Description: A rare creature. Let it reach you alive to capture it.", info);
             Assert.DoesNotContain("KillReward", info);
             Assert.Equal(-285.5f, Session.Find("ZooCamera").transform.position.z);

@@ -86,12 +86,12 @@ namespace Host
             });
             m.enemyPrefabs = new[]
             {
-                Creature("SimpleCreature", "simple", 3, 1, 1, 10),
-                Creature("FastCreature", "fast", 2, 2, 1, 15),
-                Creature("HeavyCreature", "heavy", 10, 0.5f, 3, 30),
-                Creature("JumperCreature", "jumper", 2, 1.5f, 1, 20),
+                Creature("SimpleCreature", "simple", 1, 1, 1, 10),
+                Creature("FastCreature", "fast", 1, 1, 1, 15),
+                Creature("HeavyCreature", "heavy", 4, 0.5f, 2, 30),
+                Creature("JumperCreature", "jumper", 3, 1.5f, 1, 20),
             };
-            m.captureEnemyPrefab = new[] { Creature("CaptureCreature", "capture", 4, 0.8f, 0, 0) };
+            m.captureEnemyPrefab = new[] { Creature("CaptureCreature", "capture", 2, 0.7f, 0, 0) };
         }
 
         /// <summary>An equipped weapon's slot: a button that opens the chooser, its icon as child 0.</summary>
