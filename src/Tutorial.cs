@@ -120,6 +120,7 @@ public class Tutorial : MonoBehaviour
 			PlayerPrefsUtility.SetEncryptedInt (RegistryManager.lastBasePhase, tutorialPhase);
 			popupPanel.index = 0;
 			PlayerPrefsUtility.SetEncryptedString (RegistryManager.weapons, string.Empty);
+			FindObjectOfType<Weapons> ().Invoke ("Start", 0f);
 			PlayerPrefsUtility.SetEncryptedInt (RegistryManager.Credits, 30000);
 			PlayerPrefsUtility.SetEncryptedInt (RegistryManager.Diamonds, 20);
 			PlayerPrefsUtility.SetEncryptedInt (RegistryManager.Uranium, 40);
