@@ -33,12 +33,12 @@ namespace Tests
         /// <summary>Taps the help panel through the messages that wait for a tap.</summary>
         static void Read(Session s)
         {
-            while (Active("HelpTap")) s.Run("tap Help");
+            for (int i = 0; i < 9 && Active("HelpTap"); i++) s.Run("tap Help");
         }
 
         void Go(Session s, string tap)
         {
-            Do(s, "tap " + tap, "wait 1", "wait 0.2", "tap", "wait 0.2");
+            Do(s, "tap " + tap, "wait 1.2", "tap", "wait 0.2");
         }
 
         readonly List<string> seen = new List<string>();
@@ -68,6 +68,7 @@ namespace Tests
         [Fact]
         public void ANewPlayerIsLedThroughEverySceneWithEveryMessageInOrder()
         {
+            UnityEngine.Random.InitState(1);
             var s = Play.Start();
             Do(s, "wait 0.2", "tap", "wait 0.2", "tap Help", "tap Help", "tap Help");
             Go(s, "Shop");
