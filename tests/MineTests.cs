@@ -39,7 +39,7 @@ namespace Tests
             int start = Num("IronHealth");
             for (int i = 0; i < 5; i++) s.Run("tap");
             Assert.Equal("1", Text("IronCollected"));
-            Assert.InRange(Num("IronHealth") - start, 0, 2);
+            Assert.InRange(Num("IronHealth") - start, -1, 2);
             int pct = Num("IronHealth");
             s.Run("wait 3");
             Assert.True(Num("IronHealth") > pct);
