@@ -13,8 +13,6 @@ namespace Tests
     {
         static GameMechanic GM { get { return Object.FindObjectOfType<GameMechanic>(); } }
         static Enemy[] Alive { get { return Object.FindObjectsOfType<Enemy>().Where(e => !e.getDeath()).ToArray(); } }
-        static string Text(string name) { return Session.Find(name).GetComponent<Text>().text; }
-        static float Fill(string name) { return Session.Find(name).GetComponent<Image>().fillAmount; }
 
         /// <summary>
         /// From Base through the mission screen into the battle, with the missions before this one
@@ -85,7 +83,7 @@ namespace Tests
                         else if (!(e is Enemy_Capturable) && e.hitBox) e.hitBox.getHit(100);
                 if (Session.Find("RewardPanel(Clone)") != null) { s.Run("tap RewardPanel(Clone)"); s.Wait(2); s.Run("tap RewardPanel(Clone)"); }
                 if (Session.Find("ExitPanel") == null) continue;
-                if (Text("ExitText") != "Wave cleared!") return Text("ExitText");
+                if (Play.Text("ExitText") != "Wave cleared!") return Play.Text("ExitText");
                 s.Run("tap NextWave");
             }
             return "still playing";
@@ -132,9 +130,9 @@ namespace Tests
             s.Run("tap IcyShower");
             Assert.Contains("[button] Quake (locked)", s.Show());
             s.Run("wait 5.1");
-            Assert.Equal(1f, Fill("IcyShowerFill"));
+            Assert.Equal(1f, Play.Fill("IcyShowerFill"));
             s.Run("tap IcyShower");
-            Assert.Equal("2", Text("IcyShowerCount"));
+            Assert.Equal("2", Play.Text("IcyShowerCount"));
             s.Run("wait 3");
             var frozen = GM.enemyList.Where(e => !e.getDeath()).ToArray();
             Assert.NotEmpty(frozen);
@@ -179,7 +177,7 @@ namespace Tests
             var s = Battle(0, spawnEvery: 0.2f, prefs: prefs);
             for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
             Assert.Null(Session.Find("RewardPanel(Clone)"));
-            Assert.Equal("Mission complete!", Text("ExitText"));
+            Assert.Equal("Mission complete!", Play.Text("ExitText"));
             Assert.Equal(30000, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
         }
 
@@ -187,11 +185,11 @@ namespace Tests
         public void WavesGrowByTheStartCountUpToThirty()
         {
             var s = Battle(6, spawnEvery: 0.2f);
-            Assert.Equal("20", Text("EnemyCount"));
+            Assert.Equal("20", Play.Text("EnemyCount"));
             for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
-            Assert.Equal("Wave cleared!", Text("ExitText"));
+            Assert.Equal("Wave cleared!", Play.Text("ExitText"));
             s.Run("tap NextWave");
-            Assert.Equal("30", Text("EnemyCount"));
+            Assert.Equal("30", Play.Text("EnemyCount"));
             Assert.Equal(2, GM.waveCount);
         }
 
@@ -260,8 +258,8 @@ namespace Tests
             s.Run("wait 7");
             Assert.Equal(inLine ? 1 : 0, GM.enemyKilled);
             Assert.Equal(inLine ? 0 : 1, GM.enemyMissed);
-            Assert.Equal("4", Text("EnemyCount"));
-            Assert.Equal(inLine ? 1f : 0.9f, Fill("OperatorHealth"), 3);
+            Assert.Equal("4", Play.Text("EnemyCount"));
+            Assert.Equal(inLine ? 1f : 0.9f, Play.Fill("OperatorHealth"), 3);
             Assert.Equal(inLine, Session.Find("DroneHealth") != null);
         }
 
@@ -272,14 +270,14 @@ namespace Tests
             for (int i = 0; i < 20 && Session.Find("TapPanel") == null; i++) s.Run("wait 0.5");
             Assert.Contains("TapText: Tap the screen", s.Show());
             s.Run("wait 1.6");
-            Assert.True(Fill("DroneHealth") < 1f);
+            Assert.True(Play.Fill("DroneHealth") < 1f);
             var jumper = Alive.OfType<Enemy_Jumper>().Single();
             for (int i = 0; i < 3; i++) s.Run("tap");
             Assert.True(jumper.getDeath());
             Assert.Null(Session.Find("TapPanel"));
-            float drone = Fill("DroneHealth");
+            float drone = Play.Fill("DroneHealth");
             s.Run("wait 1");
-            Assert.True(Fill("DroneHealth") > drone);
+            Assert.True(Play.Fill("DroneHealth") > drone);
         }
 
         [Theory]
@@ -291,7 +289,7 @@ namespace Tests
             s.Run("tap " + booster);
             s.Run("wait 5.1");
             s.Run("tap " + booster);
-            Assert.Equal("2", Text(booster + "Count"));
+            Assert.Equal("2", Play.Text(booster + "Count"));
             s.Run("wait 1.85");
             var hit = Alive.Where(e => e.transform.localPosition.y > -1f).ToArray();
             Assert.NotEmpty(hit);
@@ -308,11 +306,11 @@ namespace Tests
             var s = Battle(1);
             s.Run("tap FireBarrel");
             s.Run("wait 2");
-            Assert.True(Fill("FireBarrelFill") > 0.3f);
+            Assert.True(Play.Fill("FireBarrelFill") > 0.3f);
             s.Run("tap FireBarrel");
             s.Run("wait 4");
-            Assert.Equal(0f, Fill("FireBarrelFill"));
-            Assert.Equal("3", Text("FireBarrelCount"));
+            Assert.Equal(0f, Play.Fill("FireBarrelFill"));
+            Assert.Equal("3", Play.Text("FireBarrelCount"));
             Assert.DoesNotContain("(locked)", s.Show());
         }
 

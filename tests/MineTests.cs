@@ -27,8 +27,7 @@ namespace Tests
             PlayerPrefsUtility.SetEncryptedFloat("IronHealth", 0f);
         }
 
-        static string Text(string name) { return Session.Find(name).GetComponent<Text>().text; }
-        static int Num(string name) { return int.Parse(Text(name).TrimEnd('%')); }
+        static int Num(string name) { return int.Parse(Play.Text(name).TrimEnd('%')); }
         static bool Open(string button) { return Session.Find(button).GetComponent<Button>().interactable; }
         static void Ago(string key, int seconds, DateTime now) { PlayerPrefsUtility.SetEncryptedString(key, now.AddSeconds(-seconds).ToString()); }
 
@@ -38,21 +37,21 @@ namespace Tests
             var s = InMine();
             int start = Num("IronHealth");
             for (int i = 0; i < 5; i++) s.Run("tap");
-            Assert.Equal("1", Text("IronCollected"));
+            Assert.Equal("1", Play.Text("IronCollected"));
             Assert.InRange(Num("IronHealth") - start, -1, 2);
             int pct = Num("IronHealth");
             s.Run("wait 3");
             Assert.True(Num("IronHealth") > pct);
 
             s.Run("tap CollectIron");
-            Assert.Equal("1001", Text("Ore"));
-            Assert.Equal("0", Text("IronCollected"));
+            Assert.Equal("1001", Play.Text("Ore"));
+            Assert.Equal("0", Play.Text("IronCollected"));
 
             s.Run("tap Upgrade");
             s.Run("tap UpgradeCapacity");
             s.Run("tap PayResources");
-            Assert.Equal("200", Text("Capacity"));
-            Assert.Equal("29000", Text("Credits"));
+            Assert.Equal("200", Play.Text("Capacity"));
+            Assert.Equal("29000", Play.Text("Credits"));
             s.Run("tap UpgradeClose");
 
             s.Run("tap Double");
@@ -67,14 +66,14 @@ namespace Tests
             s.Run("wait 3.2");
             Assert.True(Open("Down"));
             Assert.Equal(-20f, Camera.main.transform.position.y);
-            Assert.Equal("100", Text("Ore"));
+            Assert.Equal("100", Play.Text("Ore"));
             pct = Num("UraniumHealth");
             s.Run("tap");
             Assert.InRange(Num("UraniumHealth") - pct, 19, 22);
             s.Run("tap Up");
             s.Run("wait 3.2");
             Assert.Equal(0f, Camera.main.transform.position.y);
-            Assert.Equal("1001", Text("Ore"));
+            Assert.Equal("1001", Play.Text("Ore"));
 
             s.Run("tap Back");
             Play.ThroughLoader(s);
@@ -98,8 +97,8 @@ namespace Tests
         {
             var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronTouchLevel", touchLevel); });
             for (int i = 0; i < taps; i++) s.Run("tap");
-            Assert.Equal(ore, Text("IronCollected"));
-            Assert.Equal(left, Text("IronHealth"));
+            Assert.Equal(ore, Play.Text("IronCollected"));
+            Assert.Equal(left, Play.Text("IronHealth"));
         }
 
         [Fact]
@@ -107,15 +106,15 @@ namespace Tests
         {
             var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronOreCollected", 99); });
             for (int i = 0; i < 10; i++) s.Run("tap");
-            Assert.Equal("100", Text("IronCollected"));
+            Assert.Equal("100", Play.Text("IronCollected"));
 
             s.Run("tap CollectIron");
-            Assert.Equal("1100", Text("Ore"));
-            Assert.Equal("0", Text("IronCollected"));
-            Assert.Equal("100", Text("CollectedAmount"));
+            Assert.Equal("1100", Play.Text("Ore"));
+            Assert.Equal("0", Play.Text("IronCollected"));
+            Assert.Equal("100", Play.Text("CollectedAmount"));
             Assert.False(Open("CollectIron"));
             for (int i = 0; i < 4; i++) s.Run("tap");
-            Assert.Equal("1", Text("IronCollected"));
+            Assert.Equal("1", Play.Text("IronCollected"));
             Assert.True(Open("CollectIron"));
         }
 
@@ -136,7 +135,7 @@ namespace Tests
                 PlayerPrefsUtility.SetEncryptedFloat("IronMinersDPS", rate);
                 PlayerPrefsUtility.SetEncryptedFloat("IronHealth", dealt);
             });
-            Assert.Equal(ore.ToString(), Text("IronCollected"));
+            Assert.Equal(ore.ToString(), Play.Text("IronCollected"));
         }
 
         [Theory]
@@ -157,7 +156,7 @@ namespace Tests
             s.Wait(wait);
             Assert.Equal(counting, Session.Find("CountdownText") != null);
             s.Run("tap");
-            Assert.Equal(afterTap, Text("IronHealth"));
+            Assert.Equal(afterTap, Play.Text("IronHealth"));
         }
 
         [Theory]
@@ -175,19 +174,19 @@ namespace Tests
             });
             s.Run("tap Upgrade");
             s.Run("tap " + button);
-            Assert.Equal((cost * 1000).ToString(), Text("PayCredits"));
-            Assert.Equal((cost * 10).ToString(), Text("PayRes1"));
-            Assert.Equal(cost.ToString(), Text("PayRes2"));
-            Assert.Equal(((int)(cost * 1.25f)).ToString(), Text("PayDiamondsAmount"));
+            Assert.Equal((cost * 1000).ToString(), Play.Text("PayCredits"));
+            Assert.Equal((cost * 10).ToString(), Play.Text("PayRes1"));
+            Assert.Equal(cost.ToString(), Play.Text("PayRes2"));
+            Assert.Equal(((int)(cost * 1.25f)).ToString(), Play.Text("PayDiamondsAmount"));
             s.Run("tap " + pay);
 
             bool paid = credits >= cost * 1000;
             bool resources = paid && pay == "PayResources";
             Assert.Equal(level + (paid ? 1 : 0), PlayerPrefsUtility.GetEncryptedInt(key));
-            Assert.Equal((credits - (resources ? cost * 1000 : 0)).ToString(), Text("Credits"));
-            Assert.Equal((500 - (resources ? cost * 10 : 0)).ToString(), Text("Res1"));
-            Assert.Equal((40 - (resources ? cost : 0)).ToString(), Text("Res2"));
-            Assert.Equal((20 - (paid && !resources ? (int)(cost * 1.25f) : 0)).ToString(), Text("Diamonds"));
+            Assert.Equal((credits - (resources ? cost * 1000 : 0)).ToString(), Play.Text("Credits"));
+            Assert.Equal((500 - (resources ? cost * 10 : 0)).ToString(), Play.Text("Res1"));
+            Assert.Equal((40 - (resources ? cost : 0)).ToString(), Play.Text("Res2"));
+            Assert.Equal((20 - (paid && !resources ? (int)(cost * 1.25f) : 0)).ToString(), Play.Text("Diamonds"));
             Assert.Equal(level + (paid ? 1 : 0) < 5, Open(button));
         }
 
@@ -198,11 +197,11 @@ namespace Tests
         {
             var s = InMine();
             for (int i = 0; i < floorsDown; i++) { s.Run("tap Down"); s.Run("wait 3.2"); }
-            string ore = Text("Ore");
+            string ore = Play.Text("Ore");
             s.Run("tap " + arrow);
             s.Run("wait 3.2");
             Assert.Equal(-20f * floorsDown, Camera.main.transform.position.y);
-            Assert.Equal(ore, Text("Ore"));
+            Assert.Equal(ore, Play.Text("Ore"));
             Assert.True(Open("Up") && Open("Down"));
         }
     }

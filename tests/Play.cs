@@ -18,6 +18,12 @@ namespace Tests
             return Path.Combine(Path.GetTempPath(), "zm-test-" + Guid.NewGuid().ToString("N") + ".json");
         }
 
+        /// <summary>The text of the active Text named name.</summary>
+        public static string Text(string name) { return Session.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+
+        /// <summary>The fill of the active Image named name.</summary>
+        public static float Fill(string name) { return Session.Find(name).GetComponent<UnityEngine.UI.Image>().fillAmount; }
+
         /// <summary>A first start on a new prefs file, or a later start on a given one.</summary>
         public static Session Start(string prefs = null) { return new Session(prefs ?? NewPrefs()); }
 

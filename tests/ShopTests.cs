@@ -20,7 +20,6 @@ namespace Tests
             return s;
         }
 
-        static float Fill(string name) { return Session.Find(name).GetComponent<Image>().fillAmount; }
         static int Saved(string key) { return PlayerPrefsUtility.GetEncryptedInt(key); }
 
         static void Turn(Session s, string how)
@@ -35,11 +34,11 @@ namespace Tests
             string prefs = Play.NewPrefs();
             var s = AtShop(prefs);
             Assert.Contains("WeaponName: Pistol", s.Show());
-            float pistolRate = Fill("ShootRateLevel");
+            float pistolRate = Play.Fill("ShootRateLevel");
 
             Turn(s, "swipe down");
             Assert.Contains("WeaponName: SMG", s.Show());
-            Assert.NotEqual(pistolRate, Fill("ShootRateLevel"));
+            Assert.NotEqual(pistolRate, Play.Fill("ShootRateLevel"));
             Turn(s, "swipe up");
             Assert.Contains("WeaponName: Pistol", s.Show());
             for (int i = 0; i < 5; i++) Turn(s, "key W");
@@ -54,11 +53,11 @@ namespace Tests
             Assert.Contains("Res2: 30", bought);
             Assert.DoesNotContain("[button] Buy", bought);
 
-            float damage = Fill("DamageLevel");
+            float damage = Play.Fill("DamageLevel");
             s.Run("tap DamageUpgrade");
             Assert.Contains("PayCredits: 2500", s.Show());
             s.Run("tap PayResources");
-            Assert.True(Fill("DamageLevel") > damage);
+            Assert.True(Play.Fill("DamageLevel") > damage);
             s.Run("tap DamageUpgrade");
             Assert.Contains("PayCredits: 3750", s.Show());
             s.Run("quit");
@@ -166,12 +165,12 @@ namespace Tests
             Turn(s, "swipe up");
             string shown = s.Show();
             Assert.DoesNotContain("RadiusUpgrade", shown);
-            Assert.Equal(Fill("RadiusLevel"), Fill("RadiusNext"));
+            Assert.Equal(Play.Fill("RadiusLevel"), Play.Fill("RadiusNext"));
 
             s.Run("tap DamageUpgrade");
             s.Run("tap PayResources");
             Assert.DoesNotContain("DamageUpgrade", s.Show());
-            Assert.Equal(Fill("DamageLevel"), Fill("DamageNext"));
+            Assert.Equal(Play.Fill("DamageLevel"), Play.Fill("DamageNext"));
             Assert.Equal("3:1/1/6/1/6/&", PlayerPrefsUtility.GetEncryptedString(RegistryManager.weapons));
         }
 
