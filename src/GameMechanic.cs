@@ -431,6 +431,7 @@ public class GameMechanic : MonoBehaviour
             SoundFXPlayer.instance.playMusic(SoundFXPlayer.instance.gameMusicLose);
             lose = true;
             Time.timeScale = 0;
+            return;
         }
 
         // Reaching the kill target wins outright. Clearing a wave before that offers another wave.
@@ -624,7 +625,6 @@ public class GameMechanic : MonoBehaviour
             // Endless mode has no win. Each cleared wave only offers the next one.
             if (enemyList.Count == 0 && enemyCount == 0)
             {
-                waveCount++;
                 exitPanelText.text = Localisation.instance.localDictionary["exitmenu_next_wave"];
                 SoundFXPlayer.instance.playMusic(SoundFXPlayer.instance.gameMusicWin);
                 victory = true;

@@ -21,7 +21,7 @@ public class PauseManager : MonoBehaviour
     void Update()
     {
         // Escape is ignored once a result or next-wave panel is showing.
-        if (gameMechanic.victory)
+        if (gameMechanic.victory || gameMechanic.lose)
             return;
 
         if (Input.GetKeyDown(KeyCode.Escape))

@@ -180,7 +180,7 @@ public class PlayerControl : MonoBehaviour
         if (currentAmmo <= 0) 
         {
             reload = true;
-            StartCoroutine(_reload(weaponPrimary.reloadTime));
+            StartCoroutine(_reload(weaponPrimary.currentReloadTime));
             return;
         }
 
@@ -232,11 +232,11 @@ public class PlayerControl : MonoBehaviour
             // Both tag checks read hit.transform, so they need the ray to have hit something.
             if(hit.transform.tag == "Enemy")
             {
-                hit.collider.gameObject.GetComponent<EnemyHitBox>().getHit(weaponPrimary.projectileParams.damage, "hit");
+                hit.collider.gameObject.GetComponent<EnemyHitBox>().getHit(weaponPrimary.currentDamage, "hit");
             }
             if(hit.transform.tag == "Boss")
             {
-                hit.collider.gameObject.GetComponent<Enemy>().hitBoss(weaponPrimary.projectileParams.damage);
+                hit.collider.gameObject.GetComponent<Enemy>().hitBoss(weaponPrimary.currentDamage);
             }
             
             cooldown = true;
@@ -263,8 +263,7 @@ public class PlayerControl : MonoBehaviour
             bullet.startVector = startShootVec;
             bullet.endVector = shootVector;
             bullet.projectileAngle = Vector3.zero;
-            // Rockets carry splash radius rather than per-shot damage; the damage already set on
-            // the prefab's ProjectileParams is used.
+            bullet.setDamage(weaponPrimary.currentDamage);
             bullet.setRadius(weaponPrimary.currentRadius);
 
             camAnim.SetTrigger(weaponPrimary.weaponType == weaponT.rocketlauncher ? "rocket" : "machinegun" );
@@ -416,7 +415,7 @@ public class PlayerControl : MonoBehaviour
     {
         if(currentAmmo == ammoAmount) return;
         reload = true;
-        StartCoroutine(_reload(weaponPrimary.reloadTime));
+        StartCoroutine(_reload(weaponPrimary.currentReloadTime));
     }
 
     public void updateHealthStatus()

@@ -50,10 +50,11 @@ namespace Tests
         }
 
         /// <summary>Whether the gun's ray, from half a unit below the Player, now meets the creature's hit box.</summary>
+        static Vector3 Gun { get { return GameObject.FindGameObjectWithTag("Player").transform.position - new Vector3(0, 0.5f, 0); } }
+
         static bool InLine(Enemy e)
         {
-            var gun = GameObject.FindGameObjectWithTag("Player").transform.position - new Vector3(0, 0.5f, 0);
-            return Physics.Raycast(gun, Vector3.forward, out RaycastHit hit, 200f) && hit.collider.GetComponentInParent<Enemy>() == e;
+            return Physics.Raycast(Gun, Vector3.forward, out RaycastHit hit, 200f) && hit.collider.GetComponentInParent<Enemy>() == e;
         }
 
         /// <summary>The creature's turn from the line of fire, -180 to 180 degrees.</summary>
@@ -163,10 +164,27 @@ namespace Tests
             if (mission == 12) Assert.True(credits > 30000 && credits == gm.credits);
             else Assert.Equal(won ? 30000 + int.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.currentMissionReward).Split('/')[0].Split(':')[1]) : 30000, credits);
             if (won) return;
+            s.Run("key Escape");
+            Assert.Null(Session.Find("PauseMenu"));
             s.Run("tap Restart");
             s.Run("wait 0.1");
             Assert.Equal(1, GM.waveCount);
             Assert.False(GM.lose);
+        }
+
+        [Fact]
+        public void ABaseThatFallsToTheLastCreatureOfTheWinningWaveLosesOnly()
+        {
+            var s = Battle(1, spawnEvery: 0.2f);
+            for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            s.Run("tap NextWave");
+            for (int i = 0; i < 100 && GM.enemyCount > 0; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            Aim(s, Alive.Single(), false);
+            Object.FindObjectOfType<PlayerControl>().operatorHitPoints = 1;
+            Assert.Equal("Mission failed", PlayOut(s, false));
+            Assert.Null(Session.Find("NextWave"));
+            Assert.Equal(30000, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
+            Assert.Equal("0", PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions));
         }
 
         [Fact]
@@ -181,15 +199,17 @@ namespace Tests
             Assert.Equal(30000, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
         }
 
-        [Fact]
-        public void WavesGrowByTheStartCountUpToThirty()
+        [Theory]
+        [InlineData(6, "20", "30")]
+        [InlineData(12, "10", "20")]
+        public void WavesGrowByTheStartCountUpToThirty(int mission, string first, string second)
         {
-            var s = Battle(6, spawnEvery: 0.2f);
-            Assert.Equal("20", Play.Text("EnemyCount"));
+            var s = Battle(mission, spawnEvery: 0.2f);
+            Assert.Equal(first, Play.Text("EnemyCount"));
             for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
             Assert.Equal("Wave cleared!", Play.Text("ExitText"));
             s.Run("tap NextWave");
-            Assert.Equal("30", Play.Text("EnemyCount"));
+            Assert.Equal(second, Play.Text("EnemyCount"));
             Assert.Equal(2, GM.waveCount);
         }
 
@@ -217,6 +237,31 @@ namespace Tests
             Assert.True(target.getDeath());
             Assert.Equal(explosions, Object.FindObjectsOfType<Explode_R>().Length);
             Assert.Equal(weapon == 3, aside.getDeath());
+        }
+
+        [Theory]
+        [InlineData(0, 1.3f)]
+        [InlineData(3, 2.5f)] // a rocket hits its target twice: the impact and the splash
+        public void UpgradedDamageAndReloadReachTheShot(int weapon, float shotsOfBaseDamage)
+        {
+            string prefs = Play.NewPrefs();
+            Play.Prefs(prefs, () => PlayerPrefsUtility.SetEncryptedString(RegistryManager.weapons, weapon + ":1/1/3/5/1/&1:1/1/1/1/&"));
+            var s = Battle(1, weapon1: weapon, spawnEvery: 30f, prefs: prefs);
+            var e = Creature(s);
+            var gun = Object.FindObjectOfType<WeaponControl>();
+            s.Frames(1);
+            e.currentHealth = shotsOfBaseDamage * gun.damage;
+            Aim(s, e);
+            s.Run("key X");
+            s.Run("wait 0.5");
+            Assert.True(e.getDeath());
+            s.Run("fire on");
+            for (int i = 0; i < 600 && !s.Show().Contains("Ammo: 0/"); i++) s.Frames(1);
+            s.Run("fire off");
+            s.Wait(gun.currentShootRate);
+            s.Run("key X");
+            s.Wait(gun.currentReloadTime + 0.05f);
+            Assert.DoesNotContain("Ammo: 0/", s.Show());
         }
 
         [Fact]
@@ -255,6 +300,9 @@ namespace Tests
             var e = Creature(s);
             Aim(s, e, inLine);
             s.Run("stick 0");
+            // Once the gun's ray starts inside the creature's box it passes it: fire held does not stop the ram.
+            for (int i = 0; i < 420 && inLine && !Physics.OverlapSphere(Gun, 0.01f).Any(c => c.GetComponentInParent<Enemy>() == e); i++) s.Frames(1);
+            s.Run("fire on");
             s.Run("wait 7");
             Assert.Equal(inLine ? 1 : 0, GM.enemyKilled);
             Assert.Equal(inLine ? 0 : 1, GM.enemyMissed);

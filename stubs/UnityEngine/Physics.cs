@@ -46,8 +46,9 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
             }
             normal = Vector3.zero;
-            if (tmax < Math.Max(tmin, 0)) return -1;
-            double hitT = tmin < 0 ? 0 : tmin;
+            // A ray that starts inside the box does not hit it, as in the engine.
+            if (tmin < 0 || tmax < tmin) return -1;
+            double hitT = tmin;
             var local = new Vector3(); local[axis] = d[axis] > 0 ? -1 : 1;
             normal = transform.TransformDirection(local).normalized;
             return (float)hitT;
