@@ -333,12 +333,14 @@ public class ShopController : MonoBehaviour {
     {
         buttonAnim.SetTrigger("switchShopWtoS");
         cameraAnim.SetTrigger("turn");
+        isWeaponPanel = false;
     }
 
     public void openWeapon()
     {
         buttonAnim.SetTrigger("switchShopStoW");
         cameraAnim.SetTrigger("turnback");
+        isWeaponPanel = true;
     }
 
     public void showWeaponInfo(int inputId)

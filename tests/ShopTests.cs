@@ -97,6 +97,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBoostersButtonLeavesTheDrumAndALeftSwipeTurnsBack()
+        {
+            var s = AtShop();
+            s.Run("tap ToBoosters");
+            Turn(s, "key S");
+            Assert.Contains("WeaponName: Pistol", s.Show());
+            Turn(s, "swipe left");
+            Assert.Equal("turnback", Object.FindObjectOfType<ShopController>().cameraAnim.Triggers[^1]);
+        }
+
+        [Fact]
         public void ADiamondPackShowsThePurchasePanelWithTheStoresRefusal()
         {
             var s = AtShop();
