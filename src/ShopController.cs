@@ -557,8 +557,6 @@ public class ShopController : MonoBehaviour {
                 SoundFXPlayer.instance.buySoundPlay();
                 if(isTutorial)
                 {
-                    // In the tutorial the resource path calls upgradeAction, while the diamond
-                    // path moves the tutorial on directly.
                     upgradeAction();
                 }
             }
@@ -572,7 +570,7 @@ public class ShopController : MonoBehaviour {
                 showWeaponInfo (id);
                 if(isTutorial)
                 {
-                    FindObjectOfType<Tutorial>().nextSubPhase();
+                    upgradeAction();
                 }
             }
         }

@@ -179,6 +179,19 @@ namespace Tests
         }
 
         [Fact]
+        public void APhaseTenUpgradePaidWithDiamondsMovesTheHelpOnAsOnePaidWithResources()
+        {
+            var s = At(9);
+            Read(s);
+            Go(s, "Shop");
+            Do(s, "tap DamageUpgrade", "tap PayDiamonds");
+            Assert.Equal(Msg("phase_10_1"), Help());
+            Do(s, "swipe right", "wait 1");
+            foreach (var booster in new[] { "Quake", "FireBarrel", "IcyShower" }) Do(s, "tap " + booster + "Buy", "tap PayResources");
+            Assert.Equal(Msg("phase_10_5"), Help());
+        }
+
+        [Fact]
         public void AfterTheEndTheTutorialNeverReturnsAndTheLotteryOpens()
         {
             string prefs = Play.NewPrefs();
