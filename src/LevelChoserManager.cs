@@ -330,9 +330,9 @@ public class LevelChoserManager : MonoBehaviour {
         monsterPowerText.text = Localisation.instance.localDictionary["monster_power"];
 
         // Only mission 12 (unlimited waves) shows the per-kill reward row.
+        monsterRewardText.gameObject.SetActive(missionInfo.MissionNumber == 12);
         if (missionInfo.MissionNumber == 12)
         {
-            monsterRewardText.gameObject.SetActive(true);
             monsterRewardText.text = Localisation.instance.localDictionary["monster_reward"];
             monsterRewardAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().reward.ToString();
         }

@@ -148,5 +148,19 @@ namespace Tests
             Assert.DoesNotContain("KillReward", info);
             Assert.Equal(-285.5f, Session.Find("ZooCamera").transform.position.z);
         }
+
+        [Fact]
+        public void OnlyMissionTwelvesMonsterInfoShowsTheKillReward()
+        {
+            var s = AtMissions(completed: "0/1/2/3/4");
+            s.Run("tap SpecialMission");
+            s.Run("tap HeavyCreature(Clone)");
+            Assert.Contains("KillReward: 30\n", s.Show());
+            s.Run("tap MonsterClose");
+            s.Run("tap CancelMission");
+            s.Run("tap Mission0");
+            s.Run("tap SimpleCreature(Clone)");
+            Assert.DoesNotContain("KillReward", s.Show());
+        }
     }
 }
