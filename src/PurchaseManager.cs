@@ -88,11 +88,11 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
     {
         if (IsInitialized())
         {
-            shopController = shopController ?? FindObjectOfType<ShopController>();
+            shopController = FindObjectOfType<ShopController>();
             purchasePanel = shopController.purchasePanel;
-            waitingPanel = waitingPanel ?? purchasePanel.transform.GetChild(0).gameObject;
-            completePanel = completePanel ?? purchasePanel.transform.GetChild(1).gameObject;
-            completeText = completeText ?? completePanel.transform.GetChild(0).GetComponent<Text>();
+            waitingPanel = purchasePanel.transform.GetChild(0).gameObject;
+            completePanel = purchasePanel.transform.GetChild(1).gameObject;
+            completeText = completePanel.transform.GetChild(0).GetComponent<Text>();
 
             purchasePanel.SetActive(true);
             waitingPanel.SetActive(true);

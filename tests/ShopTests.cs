@@ -119,10 +119,17 @@ namespace Tests
         }
 
         [Fact]
-        public void APackTheStorePaysForAddsItsDiamonds()
+        public void OnASecondVisitAPackShowsTheRefusalAndAPaidAnswerAddsItsDiamonds()
         {
             var s = AtShop();
+            s.Run("tap Diamonds100");
+            s.Run("tap Exit");
+            Play.ThroughLoader(s);
+            s.Run("tap Shop");
+            s.Wait(1f);
+            Play.ThroughLoader(s);
             s.Run("tap Diamonds500");
+            Assert.Contains("PurchaseText: Purchase failed. Please try again later.", s.Show());
             StandInStore.PayForTest(PurchaseManager.id500diamonds);
             string shown = s.Show();
             Assert.Contains("PurchaseText: Purchase complete! Diamonds added.", shown);
