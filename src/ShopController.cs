@@ -333,12 +333,14 @@ public class ShopController : MonoBehaviour {
     {
         buttonAnim.SetTrigger("switchShopWtoS");
         cameraAnim.SetTrigger("turn");
+        isWeaponPanel = false;
     }
 
     public void openWeapon()
     {
         buttonAnim.SetTrigger("switchShopStoW");
         cameraAnim.SetTrigger("turnback");
+        isWeaponPanel = true;
     }
 
     public void showWeaponInfo(int inputId)
@@ -555,8 +557,6 @@ public class ShopController : MonoBehaviour {
                 SoundFXPlayer.instance.buySoundPlay();
                 if(isTutorial)
                 {
-                    // In the tutorial the resource path calls upgradeAction, while the diamond
-                    // path moves the tutorial on directly.
                     upgradeAction();
                 }
             }
@@ -570,7 +570,7 @@ public class ShopController : MonoBehaviour {
                 showWeaponInfo (id);
                 if(isTutorial)
                 {
-                    FindObjectOfType<Tutorial>().nextSubPhase();
+                    upgradeAction();
                 }
             }
         }

@@ -97,6 +97,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBoostersButtonLeavesTheDrumAndALeftSwipeTurnsBack()
+        {
+            var s = AtShop();
+            s.Run("tap ToBoosters");
+            Turn(s, "key S");
+            Assert.Contains("WeaponName: Pistol", s.Show());
+            Turn(s, "swipe left");
+            Assert.Equal("turnback", Object.FindObjectOfType<ShopController>().cameraAnim.Triggers[^1]);
+        }
+
+        [Fact]
         public void ADiamondPackShowsThePurchasePanelWithTheStoresRefusal()
         {
             var s = AtShop();
@@ -108,10 +119,17 @@ namespace Tests
         }
 
         [Fact]
-        public void APackTheStorePaysForAddsItsDiamonds()
+        public void OnASecondVisitAPackShowsTheRefusalAndAPaidAnswerAddsItsDiamonds()
         {
             var s = AtShop();
+            s.Run("tap Diamonds100");
+            s.Run("tap Exit");
+            Play.ThroughLoader(s);
+            s.Run("tap Shop");
+            s.Wait(1f);
+            Play.ThroughLoader(s);
             s.Run("tap Diamonds500");
+            Assert.Contains("PurchaseText: Purchase failed. Please try again later.", s.Show());
             StandInStore.PayForTest(PurchaseManager.id500diamonds);
             string shown = s.Show();
             Assert.Contains("PurchaseText: Purchase complete! Diamonds added.", shown);
