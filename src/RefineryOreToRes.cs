@@ -271,7 +271,7 @@ public class RefineryOreToRes : MonoBehaviour
 
         processResImage.sprite = resourcesPanel.resourcesSprite[(int)resType];
         processResText.text = PlayerPrefsUtility.GetEncryptedInt(resType.ToString() + "RefineryQuantity", 0).ToString();
-        // Rounded up to hundredths to line up with the 0.01 s steps in process().
+        // Rounded up to hundredths.
         secondsToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.UtcNow).TotalSeconds;
         secondsToFinish = Mathf.Ceil(secondsToFinish * 100) / 100;
         // The total length of the run; the progress bar is measured against this.
@@ -401,10 +401,7 @@ public class RefineryOreToRes : MonoBehaviour
     private IEnumerator process()
     {
         yield return new WaitForSeconds(0.01f);
-        // Counts down by a fixed 0.01 s each step, while the real wait per step is at least one
-        // frame, so the on-screen countdown drifts from the stored finish time. Reopening the
-        // panel corrects it.
-        secondsToFinish -= 0.01f;
+        secondsToFinish -= Time.deltaTime;
         progressBar.fillAmount = 1 - (secondsToFinish / secondsFromStartToFinish);
         TimeSpan timeSpan = TimeSpan.FromSeconds(secondsToFinish);
         timeLeft.text = timeSpan.Hours.ToString() + ":" + timeSpan.Minutes.ToString() + ":" + timeSpan.Seconds.ToString() + "." + timeSpan.Milliseconds.ToString();

@@ -119,6 +119,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCountdownTakesOffTheTimePlayedAndTheFinishShowsAtZero()
+        {
+            string prefs = Play.NewPrefs();
+            Play.Prefs(prefs, () =>
+            {
+                PlayerPrefsUtility.SetEncryptedInt("IronRefineryQuantity", 1);
+                PlayerPrefsUtility.SetEncryptedString(Start, DateTime.UtcNow.AddSeconds(-110).ToString());
+                PlayerPrefsUtility.SetEncryptedString(Finish, DateTime.UtcNow.AddSeconds(10).ToString());
+            });
+            var s = InRefinery(prefs);
+            s.Wait(5f);
+            Assert.Matches(@"TimeLeft: 0:0:[45]\.", s.Show());
+            s.Wait(5f);
+            Assert.Contains("[button] Collect", s.Show());
+        }
+
+        [Fact]
         public void ARefineSurvivesLeavingAndARestartAndIsFoundFinishedOnceItsTimeHasPassed()
         {
             string prefs = Play.NewPrefs();
