@@ -92,13 +92,12 @@ public class MineStorey : MonoBehaviour
             if (leftMultiplierSeconds <= 0) {
                 oreBlock.set(damage, GetComponent<MineWagon>());
             } else if (leftMultiplierSeconds >= seconds) {  
-                oreBlock.set(damage * 2, GetComponent<MineWagon>());
+                oreBlock.set(damage + seconds * DPS, GetComponent<MineWagon>());
                 oreBlock.setMultiplier(true);
             } else {
-                // Partial window: adds the doubled fraction, e.g. 100 damage over 200 s with 50 s
-                // left gives 125. The leftover health was added to damage before this step, so it
-                // is scaled too.
-                damage += damage * leftMultiplierSeconds / seconds;
+                // Partial window: doubles the covered seconds, e.g. 100 damage over 200 s with 50 s
+                // left gives 125.
+                damage += DPS * leftMultiplierSeconds;
                 oreBlock.set(damage, GetComponent<MineWagon>());
             }
         }

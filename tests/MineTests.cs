@@ -125,6 +125,7 @@ namespace Tests
         [InlineData(40, 1f, 0f, 100, 8)]
         [InlineData(100, 1f, 0f, 200, 18)]
         [InlineData(100, 1f, 0f, 400, 10)]
+        [InlineData(1, 0.1f, 5f, 10, 0)]
         public void TimeAwayIsMinedAtTheSavedRateAndTheAdsWindow(int away, float rate, float dealt, int adAgo, int ore)
         {
             InMine(() =>
