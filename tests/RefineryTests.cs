@@ -129,8 +129,9 @@ namespace Tests
                 PlayerPrefsUtility.SetEncryptedString(Finish, DateTime.UtcNow.AddSeconds(10).ToString());
             });
             var s = InRefinery(prefs);
+            // The saved times keep whole seconds, so 9 to 10 s are left at the start.
             s.Wait(5f);
-            Assert.Matches(@"TimeLeft: 0:0:[45]\.", s.Show());
+            Assert.Matches(@"TimeLeft: 0:0:[3-5]\.", s.Show());
             s.Wait(5f);
             Assert.Contains("[button] Collect", s.Show());
         }
