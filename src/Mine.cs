@@ -70,6 +70,8 @@ public class Mine : MonoBehaviour
 
     public int multiplier = 1;
 
+    private int multiplierWindows;
+
     public Text leftMultiplierText;
 
     public int leftMultiplierSeconds;
@@ -380,11 +382,13 @@ public class Mine : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets multiplier to 1 after the delay even if a newer ad reward started a longer window in
+    /// Resets multiplier to 1 after the delay unless a newer ad reward started another window in
     /// the meantime.
     /// </summary>
     public IEnumerator disableMultiplayer(int seconds) {
+        int window = ++multiplierWindows;
         yield return new WaitForSeconds(seconds);
-        multiplier = 1;
+        if (window == multiplierWindows)
+            multiplier = 1;
     }
 }

@@ -160,6 +160,19 @@ namespace Tests
             Assert.Equal(afterTap, Play.Text("IronHealth"));
         }
 
+        [Fact]
+        public void ASecondAdKeepsTapsDoubledForItsWholeWindow()
+        {
+            var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronMinersDamageLevel", 0); });
+            s.Run("tap Double");
+            s.Run("wait 90");
+            s.Run("tap Double");
+            s.Run("wait 175");
+            int pct = Num("IronHealth");
+            s.Run("tap");
+            Assert.InRange((Num("IronHealth") - pct + 100) % 100, 39, 41);
+        }
+
         [Theory]
         [InlineData("UpgradeCapacity", "IronCapacityLevel", 1, "PayResources", 30000, 1)]
         [InlineData("UpgradeMinersDamage", "IronMinersDamageLevel", 2, "PayDiamonds", 30000, 3)]
