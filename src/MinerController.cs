@@ -67,13 +67,13 @@ public class MinerController : MonoBehaviour
     }
 
     private void setHitsPerSecond() {
-        // Rate comes from the "MinersDamageLevel" key and damage from "MinersSpeedLevel"; at level
+        // Rate comes from the "MinersSpeedLevel" key and damage from "MinersDamageLevel"; at level
         // 0 both are zero.
-        currentHitsPerSecond = hitsPerSecond * PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "MinersDamageLevel", 0);
+        currentHitsPerSecond = hitsPerSecond * PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "MinersSpeedLevel", 0);
     }
 
     private void setDamagePerHit() {
-        currentDamagePerHit = damagePerHit * PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "MinersSpeedLevel", 0);
+        currentDamagePerHit = damagePerHit * PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "MinersDamageLevel", 0);
     }
 
     private float getLvl() {

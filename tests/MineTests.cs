@@ -173,6 +173,16 @@ namespace Tests
             Assert.InRange((Num("IronHealth") - pct + 100) % 100, 39, 41);
         }
 
+        [Fact]
+        public void TheMinersHitAtTheirSpeedLevelsRateForTheirDamageLevelsDamage()
+        {
+            var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronMinersSpeedLevel", 5); });
+            float fill = Play.Fill("IronProgress");
+            s.Run("wait 0.25");
+            // Two miners at 5 hits a second, each hit 0.1 of the block's 10: one or two hits each.
+            Assert.InRange(Play.Fill("IronProgress") - fill, 0.015f, 0.045f);
+        }
+
         [Theory]
         [InlineData("UpgradeCapacity", "IronCapacityLevel", 1, "PayResources", 30000, 1)]
         [InlineData("UpgradeMinersDamage", "IronMinersDamageLevel", 2, "PayDiamonds", 30000, 3)]
