@@ -91,8 +91,6 @@ public class RegistryManager : MonoBehaviour {
     public static string backupAll() {
         string[] intFields = { Iron, Uranium, Diamonds, Credits,
             IronOre, UraniumOre,
-            IronHealth, UraniumHealth,
-            IronMinersDPS, UraniumMinersDPS,
             IronCapacityLevel, IronMinersDamageLevel, IronMinersSpeedLevel, IronTouchLevel,
             UraniumCapacityLevel, UraniumMinersDamageLevel, UraniumMinersSpeedLevel, UraniumTouchLevel,
             IronOreCollected, UraniumOreCollected,

@@ -57,6 +57,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ARollbackLeavesTheFloatSavesAsTheyWere()
+        {
+            Play.Prefs(Play.NewPrefs(), () =>
+            {
+                PlayerPrefsUtility.SetEncryptedFloat(RegistryManager.IronMinersDPS, 0.35f);
+                PlayerPrefsUtility.SetEncryptedFloat(RegistryManager.IronHealth, 2.5f);
+                RegistryManager.changeData(RegistryManager.backupAll());
+                Assert.Equal(0.35f, PlayerPrefsUtility.GetEncryptedFloat(RegistryManager.IronMinersDPS));
+                Assert.Equal(2.5f, PlayerPrefsUtility.GetEncryptedFloat(RegistryManager.IronHealth));
+            });
+        }
+
+        [Fact]
         public void TheNewestTwentyBackupsAreKept()
         {
             Play.Prefs(Play.NewPrefs(), () =>
