@@ -125,6 +125,7 @@ namespace Tests
         [InlineData(40, 1f, 0f, 100, 8)]
         [InlineData(100, 1f, 0f, 200, 18)]
         [InlineData(100, 1f, 0f, 400, 10)]
+        [InlineData(1, 0.1f, 5f, 10, 0)]
         public void TimeAwayIsMinedAtTheSavedRateAndTheAdsWindow(int away, float rate, float dealt, int adAgo, int ore)
         {
             InMine(() =>
@@ -157,6 +158,29 @@ namespace Tests
             Assert.Equal(counting, Session.Find("CountdownText") != null);
             s.Run("tap");
             Assert.Equal(afterTap, Play.Text("IronHealth"));
+        }
+
+        [Fact]
+        public void ASecondAdKeepsTapsDoubledForItsWholeWindow()
+        {
+            var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronMinersDamageLevel", 0); });
+            s.Run("tap Double");
+            s.Run("wait 90");
+            s.Run("tap Double");
+            s.Run("wait 175");
+            int pct = Num("IronHealth");
+            s.Run("tap");
+            Assert.InRange((Num("IronHealth") - pct + 100) % 100, 39, 41);
+        }
+
+        [Fact]
+        public void TheMinersHitAtTheirSpeedLevelsRateForTheirDamageLevelsDamage()
+        {
+            var s = InMine(() => { Still(); PlayerPrefsUtility.SetEncryptedInt("IronMinersSpeedLevel", 5); });
+            float fill = Play.Fill("IronProgress");
+            s.Run("wait 0.25");
+            // Two miners at 5 hits a second, each hit 0.1 of the block's 10: one or two hits each.
+            Assert.InRange(Play.Fill("IronProgress") - fill, 0.015f, 0.045f);
         }
 
         [Theory]

@@ -119,6 +119,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheCountdownTakesOffTheTimePlayedAndTheFinishShowsAtZero()
+        {
+            string prefs = Play.NewPrefs();
+            Play.Prefs(prefs, () =>
+            {
+                PlayerPrefsUtility.SetEncryptedInt("IronRefineryQuantity", 1);
+                PlayerPrefsUtility.SetEncryptedString(Start, DateTime.UtcNow.AddSeconds(-110).ToString());
+                PlayerPrefsUtility.SetEncryptedString(Finish, DateTime.UtcNow.AddSeconds(10).ToString());
+            });
+            var s = InRefinery(prefs);
+            // The saved times keep whole seconds, so 9 to 10 s are left at the start.
+            s.Wait(5f);
+            Assert.Matches(@"TimeLeft: 0:0:[3-5]\.", s.Show());
+            s.Wait(5f);
+            Assert.Contains("[button] Collect", s.Show());
+        }
+
+        [Fact]
         public void ARefineSurvivesLeavingAndARestartAndIsFoundFinishedOnceItsTimeHasPassed()
         {
             string prefs = Play.NewPrefs();
