@@ -49,12 +49,19 @@ namespace Tests
             return Alive[0];
         }
 
-        /// <summary>Whether the gun's ray, from half a unit below the Player, now meets the creature's hit box.</summary>
+        /// <summary>Where the gun's ray starts: half a unit below the Player.</summary>
         static Vector3 Gun { get { return GameObject.FindGameObjectWithTag("Player").transform.position - new Vector3(0, 0.5f, 0); } }
 
+        /// <summary>Whether the gun's ray now meets the creature's hit box.</summary>
         static bool InLine(Enemy e)
         {
             return Physics.Raycast(Gun, Vector3.forward, out RaycastHit hit, 200f) && hit.collider.GetComponentInParent<Enemy>() == e;
+        }
+
+        /// <summary>Hits every creature on the field for 1 each 10 frames until done.</summary>
+        static void HitAll(Session s, System.Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
         }
 
         /// <summary>The creature's turn from the line of fire, -180 to 180 degrees.</summary>
@@ -176,9 +183,9 @@ namespace Tests
         public void ABaseThatFallsToTheLastCreatureOfTheWinningWaveLosesOnly()
         {
             var s = Battle(1, spawnEvery: 0.2f);
-            for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            HitAll(s, () => Session.Find("ExitPanel") != null);
             s.Run("tap NextWave");
-            for (int i = 0; i < 100 && GM.enemyCount > 0; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            HitAll(s, () => GM.enemyCount == 0);
             Aim(s, Alive.Single(), false);
             Object.FindObjectOfType<PlayerControl>().operatorHitPoints = 1;
             Assert.Equal("Mission failed", PlayOut(s, false));
@@ -193,7 +200,7 @@ namespace Tests
             string prefs = Play.NewPrefs();
             Play.Prefs(prefs, () => PlayerPrefsUtility.SetEncryptedString(RegistryManager.completedMissions, "0"));
             var s = Battle(0, spawnEvery: 0.2f, prefs: prefs);
-            for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            HitAll(s, () => Session.Find("ExitPanel") != null);
             Assert.Null(Session.Find("RewardPanel(Clone)"));
             Assert.Equal("Mission complete!", Play.Text("ExitText"));
             Assert.Equal(30000, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
@@ -206,7 +213,7 @@ namespace Tests
         {
             var s = Battle(mission, spawnEvery: 0.2f);
             Assert.Equal(first, Play.Text("EnemyCount"));
-            for (int i = 0; i < 100 && Session.Find("ExitPanel") == null; i++) { foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(1); s.Frames(10); }
+            HitAll(s, () => Session.Find("ExitPanel") != null);
             Assert.Equal("Wave cleared!", Play.Text("ExitText"));
             s.Run("tap NextWave");
             Assert.Equal(second, Play.Text("EnemyCount"));
