@@ -54,6 +54,7 @@ public class RefineryNavigator : MonoBehaviour
             panels[i].SetActive(false);
         }
         panels[type].SetActive(true);
+        currentIndex = type;
         StartCoroutine(swapAnim(0.01f));
     }
     public void toBase()
