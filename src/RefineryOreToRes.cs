@@ -67,6 +67,7 @@ public class RefineryOreToRes : MonoBehaviour
     private float currentTime;
     private float secondsToFinish;
     private float secondsFromStartToFinish;
+    private Coroutine processing;
     public bool inProcess { get; set; }
     public bool refineFinished { get; set; }
     private bool wasStart;
@@ -276,7 +277,7 @@ public class RefineryOreToRes : MonoBehaviour
         secondsToFinish = Mathf.Ceil(secondsToFinish * 100) / 100;
         // The total length of the run; the progress bar is measured against this.
         secondsFromStartToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty))).TotalSeconds;
-        StartCoroutine(process());
+        processing = StartCoroutine(process());
     }
 
     private void showFinishPanel(bool fromProcess = false)
@@ -382,6 +383,7 @@ public class RefineryOreToRes : MonoBehaviour
         // s left costs ceil(1.25) = 2.
         if (resourcesPanel.subDiamonds(Mathf.Max(1, (int)Mathf.Ceil(secondsToFinish / 7200))))
         {
+            StopCoroutine(processing);
             StartCoroutine(fadeOut(processPanelCG, finishPanelCG, processPanel, finishPanel));
             showFinishPanel(true);
             // Shifts both stored times back by the time left so that finish lands at now.
@@ -413,7 +415,7 @@ public class RefineryOreToRes : MonoBehaviour
             StartCoroutine(fadeOut(processPanelCG, finishPanelCG, processPanel, finishPanel));
         } else
         {
-            StartCoroutine(process());
+            processing = StartCoroutine(process());
         }
     }
 

@@ -119,6 +119,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ADiamondFinishEndsTheRefineOnce()
+        {
+            var s = InRefinery();
+            s.Run("slide Amount 10");
+            s.Run("tap StartRefine");
+            s.Run("tap DiamondSpeedUp");
+            s.Wait(0.5f);
+            Assert.Single(Session.Find("RefineBack").GetComponent<UnityEngine.Animator>().Triggers, "end_refine");
+        }
+
+        [Fact]
         public void TheCountdownTakesOffTheTimePlayedAndTheFinishShowsAtZero()
         {
             string prefs = Play.NewPrefs();
