@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Scene controller for the stacked ore floors: builds one storey per OreType, moves the camera
@@ -125,7 +126,7 @@ public class Mine : MonoBehaviour
 
         // Resumes a multiplier started before the scene was left for what is left of its window.
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) != string.Empty) {
-            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
+            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
             int seconds1 = (int)dt1.TotalSeconds;
 
             leftMultiplierSeconds = multiplierTime - seconds1;
@@ -308,7 +309,7 @@ public class Mine : MonoBehaviour
             StartCoroutine(disableMultiplayer(multiplierTime));
             // Read back with DateTime.Parse in Start and MineStorey.calculateDamage, so the write
             // and parse formats must agree.
-            PlayerPrefsUtility.SetEncryptedString("StartMultiplier", DateTime.UtcNow.ToString());
+            PlayerPrefsUtility.SetEncryptedString("StartMultiplier", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
             multiplierPanel.SetActive(false);
             leftMultiplierSeconds = multiplierTime;
         }));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -68,7 +69,7 @@ public class MineStorey : MonoBehaviour
     /// e.g. 60 s × 0.5 DPS + 0.3 = 30.3.
     /// </summary>
     private void calculateDamage() {
-        var dt = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty));
+        var dt = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty), CultureInfo.InvariantCulture);
         int seconds = (int)dt.TotalSeconds;
         
         float DPS = PlayerPrefsUtility.GetEncryptedFloat(type.ToString() + "MinersDPS", 0);
@@ -80,10 +81,10 @@ public class MineStorey : MonoBehaviour
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) == string.Empty) {
             oreBlock.set(damage, GetComponent<MineWagon>());
         } else {
-            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
+            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
             int seconds1 = (int)dt1.TotalSeconds;
             
-            var dt2 = DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty)) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
+            var dt2 = DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty), CultureInfo.InvariantCulture) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
             int seconds2 = (int)dt2.TotalSeconds;
 
             leftMultiplierSeconds = mine.multiplierTime - seconds2;
@@ -113,7 +114,7 @@ public class MineStorey : MonoBehaviour
     }
 
     public void saveParams() {
-        PlayerPrefsUtility.SetEncryptedString(RegistryManager.LastMineVisit, DateTime.UtcNow.ToString());
+        PlayerPrefsUtility.SetEncryptedString(RegistryManager.LastMineVisit, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
         
         oreBlock.saveParams();
     }

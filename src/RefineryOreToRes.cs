@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -116,7 +117,7 @@ public class RefineryOreToRes : MonoBehaviour
             rawResource.SetActive(true);
             showStartPanel();
         }
-        else if (DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) <= DateTime.UtcNow)
+        else if (DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) <= DateTime.UtcNow)
         {
             startButtonCG.alpha = 0;
             finishPanelCG.alpha = 1;
@@ -273,10 +274,10 @@ public class RefineryOreToRes : MonoBehaviour
         processResImage.sprite = resourcesPanel.resourcesSprite[(int)resType];
         processResText.text = PlayerPrefsUtility.GetEncryptedInt(resType.ToString() + "RefineryQuantity", 0).ToString();
         // Rounded up to hundredths.
-        secondsToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.UtcNow).TotalSeconds;
+        secondsToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) - DateTime.UtcNow).TotalSeconds;
         secondsToFinish = Mathf.Ceil(secondsToFinish * 100) / 100;
         // The total length of the run; the progress bar is measured against this.
-        secondsFromStartToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty))).TotalSeconds;
+        secondsFromStartToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture)).TotalSeconds;
         processing = StartCoroutine(process());
     }
 
@@ -320,11 +321,11 @@ public class RefineryOreToRes : MonoBehaviour
     {
         SoundFXPlayer.instance.playSound(SoundFXPlayer.instance.refineryCloseCan, 0.1f);
         DateTime dateTime = DateTime.UtcNow;
-        // Times are stored with DateTime.ToString and read back with DateTime.Parse, so both rely
-        // on the same culture format.
-        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", dateTime.ToString());
+        // Times are stored and read back in the invariant culture, so they read the same whatever
+        // the device's culture.
+        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", dateTime.ToString(CultureInfo.InvariantCulture));
         dateTime = dateTime.AddMinutes(currentTime * 5);
-        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", dateTime.ToString());
+        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", dateTime.ToString(CultureInfo.InvariantCulture));
         PlayerPrefsUtility.SetEncryptedInt(resType.ToString() + "RefineryQuantity", (int)slider.value);
         // Ore is taken at start, so collect only adds the resource.
         PlayerPrefsUtility.SubEncryptedInt(oreType.ToString() + "Ore", (int)slider.value * oreTo1Res);
@@ -372,8 +373,8 @@ public class RefineryOreToRes : MonoBehaviour
             // A rewarded ad cuts 30 minutes. Start and finish both move back by 30 minutes, so the
             // total length and the bar stay the same.
             secondsToFinish -= 1800;
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)).AddSeconds(-1800).ToString());
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty)).AddSeconds(-1800).ToString());
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-1800).ToString(CultureInfo.InvariantCulture));
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-1800).ToString(CultureInfo.InvariantCulture));
         }));
     }
 
@@ -387,8 +388,8 @@ public class RefineryOreToRes : MonoBehaviour
             StartCoroutine(fadeOut(processPanelCG, finishPanelCG, processPanel, finishPanel));
             showFinishPanel(true);
             // Shifts both stored times back by the time left so that finish lands at now.
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)).AddSeconds(-secondsToFinish).ToString());
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty)).AddSeconds(-secondsToFinish).ToString());
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-secondsToFinish).ToString(CultureInfo.InvariantCulture));
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-secondsToFinish).ToString(CultureInfo.InvariantCulture));
             secondsToFinish = 0;
         }
     }

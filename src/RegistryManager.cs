@@ -265,7 +265,7 @@ public class RegistryManager : MonoBehaviour {
 
         //MineForming
         if (PlayerPrefsUtility.GetEncryptedString(LastMineVisit, string.Empty) == string.Empty) {
-            PlayerPrefsUtility.SetEncryptedString(LastMineVisit, DateTime.UtcNow.ToString());
+            PlayerPrefsUtility.SetEncryptedString(LastMineVisit, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
         // DPS uses 0 as its missing marker, so a stored 0 is also reset to 0.1.
         if (PlayerPrefsUtility.GetEncryptedFloat(IronMinersDPS, 0f) == 0f) {
