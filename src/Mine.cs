@@ -141,8 +141,8 @@ public class Mine : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds every floor top-down, each 20 units lower than the previous one, and leaves Iron
-    /// selected.
+    /// Builds every floor top-down, each distanceBetweenMines lower than the previous one, and
+    /// leaves Iron selected.
     /// </summary>
     private void load() {
         Vector3 temp = Vector3.zero;
@@ -155,9 +155,7 @@ public class Mine : MonoBehaviour
             // Iron after the loop.
             currentType = (OreType)i;
 
-            // Uses a fixed 20 rather than distanceBetweenMines, so the camera step and the floor
-            // spacing only line up while that field is 20.
-            temp.y = -i * 20;
+            temp.y = -i * distanceBetweenMines;
 
             mineStoreys[i] = Instantiate(mineStoreyObjects[i], temp, new Quaternion()).GetComponent<MineStorey>();
 
@@ -217,7 +215,6 @@ public class Mine : MonoBehaviour
             upgradePanel.SetActive(false);
 
             currentName = mineNames[(int)currentType - 1];
-            // The camera moves by distanceBetweenMines while floors are laid out 20 apart.
             cameraController.addPositionY(distanceBetweenMines);
 
             currentType = (OreType)((int)currentType - 1);

@@ -36,12 +36,12 @@ public class MineWagon : MonoBehaviour
             collectResource.interactable = true;
         }
 
-        // A full wagon drops new ore, but one add can overshoot capacity when quantity > 1.
+        // A full wagon drops new ore; a larger add is cut to the room left.
         if (PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "OreCollected", 0) >= PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "CapacityLevel", 0) * 100) {
             return;
         }
 
-        PlayerPrefsUtility.AddEncryptedInt(type.ToString() + "OreCollected", quantity);
+        PlayerPrefsUtility.AddEncryptedInt(type.ToString() + "OreCollected", Mathf.Min(quantity, PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "CapacityLevel", 0) * 100 - PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "OreCollected", 0)));
         updateCollectedText();
     }
 
