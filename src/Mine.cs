@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Scene controller for the stacked ore floors: builds one storey per OreType, moves the camera
@@ -125,7 +126,7 @@ public class Mine : MonoBehaviour
 
         // Resumes a multiplier started before the scene was left for what is left of its window.
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) != string.Empty) {
-            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty));
+            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
             int seconds1 = (int)dt1.TotalSeconds;
 
             leftMultiplierSeconds = multiplierTime - seconds1;
@@ -140,8 +141,8 @@ public class Mine : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds every floor top-down, each 20 units lower than the previous one, and leaves Iron
-    /// selected.
+    /// Builds every floor top-down, each distanceBetweenMines lower than the previous one, and
+    /// leaves Iron selected.
     /// </summary>
     private void load() {
         Vector3 temp = Vector3.zero;
@@ -154,9 +155,7 @@ public class Mine : MonoBehaviour
             // Iron after the loop.
             currentType = (OreType)i;
 
-            // Uses a fixed 20 rather than distanceBetweenMines, so the camera step and the floor
-            // spacing only line up while that field is 20.
-            temp.y = -i * 20;
+            temp.y = -i * distanceBetweenMines;
 
             mineStoreys[i] = Instantiate(mineStoreyObjects[i], temp, new Quaternion()).GetComponent<MineStorey>();
 
@@ -216,7 +215,6 @@ public class Mine : MonoBehaviour
             upgradePanel.SetActive(false);
 
             currentName = mineNames[(int)currentType - 1];
-            // The camera moves by distanceBetweenMines while floors are laid out 20 apart.
             cameraController.addPositionY(distanceBetweenMines);
 
             currentType = (OreType)((int)currentType - 1);
@@ -308,7 +306,7 @@ public class Mine : MonoBehaviour
             StartCoroutine(disableMultiplayer(multiplierTime));
             // Read back with DateTime.Parse in Start and MineStorey.calculateDamage, so the write
             // and parse formats must agree.
-            PlayerPrefsUtility.SetEncryptedString("StartMultiplier", DateTime.UtcNow.ToString());
+            PlayerPrefsUtility.SetEncryptedString("StartMultiplier", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
             multiplierPanel.SetActive(false);
             leftMultiplierSeconds = multiplierTime;
         }));

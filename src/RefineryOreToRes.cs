@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -67,6 +68,7 @@ public class RefineryOreToRes : MonoBehaviour
     private float currentTime;
     private float secondsToFinish;
     private float secondsFromStartToFinish;
+    private Coroutine processing;
     public bool inProcess { get; set; }
     public bool refineFinished { get; set; }
     private bool wasStart;
@@ -115,7 +117,7 @@ public class RefineryOreToRes : MonoBehaviour
             rawResource.SetActive(true);
             showStartPanel();
         }
-        else if (DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) <= DateTime.UtcNow)
+        else if (DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) <= DateTime.UtcNow)
         {
             startButtonCG.alpha = 0;
             finishPanelCG.alpha = 1;
@@ -272,11 +274,11 @@ public class RefineryOreToRes : MonoBehaviour
         processResImage.sprite = resourcesPanel.resourcesSprite[(int)resType];
         processResText.text = PlayerPrefsUtility.GetEncryptedInt(resType.ToString() + "RefineryQuantity", 0).ToString();
         // Rounded up to hundredths.
-        secondsToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.UtcNow).TotalSeconds;
+        secondsToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) - DateTime.UtcNow).TotalSeconds;
         secondsToFinish = Mathf.Ceil(secondsToFinish * 100) / 100;
         // The total length of the run; the progress bar is measured against this.
-        secondsFromStartToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty))).TotalSeconds;
-        StartCoroutine(process());
+        secondsFromStartToFinish = (float)(DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture)).TotalSeconds;
+        processing = StartCoroutine(process());
     }
 
     private void showFinishPanel(bool fromProcess = false)
@@ -319,11 +321,11 @@ public class RefineryOreToRes : MonoBehaviour
     {
         SoundFXPlayer.instance.playSound(SoundFXPlayer.instance.refineryCloseCan, 0.1f);
         DateTime dateTime = DateTime.UtcNow;
-        // Times are stored with DateTime.ToString and read back with DateTime.Parse, so both rely
-        // on the same culture format.
-        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", dateTime.ToString());
+        // Times are stored and read back in the invariant culture, so they read the same whatever
+        // the device's culture.
+        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", dateTime.ToString(CultureInfo.InvariantCulture));
         dateTime = dateTime.AddMinutes(currentTime * 5);
-        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", dateTime.ToString());
+        PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", dateTime.ToString(CultureInfo.InvariantCulture));
         PlayerPrefsUtility.SetEncryptedInt(resType.ToString() + "RefineryQuantity", (int)slider.value);
         // Ore is taken at start, so collect only adds the resource.
         PlayerPrefsUtility.SubEncryptedInt(oreType.ToString() + "Ore", (int)slider.value * oreTo1Res);
@@ -371,8 +373,8 @@ public class RefineryOreToRes : MonoBehaviour
             // A rewarded ad cuts 30 minutes. Start and finish both move back by 30 minutes, so the
             // total length and the bar stay the same.
             secondsToFinish -= 1800;
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)).AddSeconds(-1800).ToString());
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty)).AddSeconds(-1800).ToString());
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-1800).ToString(CultureInfo.InvariantCulture));
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-1800).ToString(CultureInfo.InvariantCulture));
         }));
     }
 
@@ -382,11 +384,12 @@ public class RefineryOreToRes : MonoBehaviour
         // s left costs ceil(1.25) = 2.
         if (resourcesPanel.subDiamonds(Mathf.Max(1, (int)Mathf.Ceil(secondsToFinish / 7200))))
         {
+            StopCoroutine(processing);
             StartCoroutine(fadeOut(processPanelCG, finishPanelCG, processPanel, finishPanel));
             showFinishPanel(true);
             // Shifts both stored times back by the time left so that finish lands at now.
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty)).AddSeconds(-secondsToFinish).ToString());
-            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty)).AddSeconds(-secondsToFinish).ToString());
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryFinishTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryFinishTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-secondsToFinish).ToString(CultureInfo.InvariantCulture));
+            PlayerPrefsUtility.SetEncryptedString(resType.ToString() + "RefineryStartTime", DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(resType.ToString() + "RefineryStartTime", string.Empty), CultureInfo.InvariantCulture).AddSeconds(-secondsToFinish).ToString(CultureInfo.InvariantCulture));
             secondsToFinish = 0;
         }
     }
@@ -413,7 +416,7 @@ public class RefineryOreToRes : MonoBehaviour
             StartCoroutine(fadeOut(processPanelCG, finishPanelCG, processPanel, finishPanel));
         } else
         {
-            StartCoroutine(process());
+            processing = StartCoroutine(process());
         }
     }
 
