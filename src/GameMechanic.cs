@@ -455,8 +455,7 @@ public class GameMechanic : MonoBehaviour
                 victory = true;
                 Time.timeScale = 0;
             }
-
-            if (enemyList.Count == 0 && enemyCount == 0)
+            else if (enemyList.Count == 0 && enemyCount == 0)
             {
                 exitPanelText.text = Localisation.instance.localDictionary["exitmenu_next_wave"];
                 SoundFXPlayer.instance.playMusic(SoundFXPlayer.instance.gameMusicWin);
@@ -503,7 +502,7 @@ public class GameMechanic : MonoBehaviour
         }
         else if (missionType == "doNotMissEnemy")
         {
-            if (enemyList.Count == 0 && enemyCount == 0)
+            if (enemyList.Count == 0 && enemyCount == 0 && enemyMissed < missedEnemiesToLose)
             {
                 if (waveCount >= waveToWin)
                 {
@@ -561,8 +560,7 @@ public class GameMechanic : MonoBehaviour
                 victory = true;
                 Time.timeScale = 0;
             }
-
-            if (enemyList.Count == 0 && enemyCount == 0)
+            else if (enemyList.Count == 0 && enemyCount == 0)
             {
                 exitPanelText.text = Localisation.instance.localDictionary["exitmenu_next_wave"];
                 SoundFXPlayer.instance.playMusic(SoundFXPlayer.instance.gameMusicWin);
@@ -590,8 +588,7 @@ public class GameMechanic : MonoBehaviour
                 victory = true;
                 Time.timeScale = 0;
             }
-
-            if (enemyList.Count == 0 && enemyCount == 0)
+            else if (enemyList.Count == 0 && enemyCount == 0)
             {
                 exitPanelText.text = Localisation.instance.localDictionary["exitmenu_next_wave"];
                 SoundFXPlayer.instance.playMusic(SoundFXPlayer.instance.gameMusicWin);

@@ -173,10 +173,10 @@ public class RewardPopUp : MonoBehaviour
 		var deltaDecAmount = int.Parse(t.text) / 10 > 2 ? 100 * (int.Parse(t.text) / 10) * Time.fixedDeltaTime : 100 * Time.fixedDeltaTime;
 		deltaAmount[index] += deltaDecAmount;
 
-		if(int.Parse(t.text) <= 0)
+		if((int)(int.Parse(t.text) - deltaDecAmount) <= 0)
 		{
-			// When done, shows the exact final total so truncation along the way doesn't leave it
-			// short.
+			// When this step reaches zero, shows the exact final total so truncation along the way
+			// doesn't leave it off.
 			resources.addRewardOnResPanel(tempTypes[index], (int)amountAfterReward[index]);
 			t.text = 0.ToString();
 		}

@@ -179,19 +179,33 @@ namespace Tests
             Assert.False(GM.lose);
         }
 
-        [Fact]
-        public void ABaseThatFallsToTheLastCreatureOfTheWinningWaveLosesOnly()
+        [Theory]
+        [InlineData(1)] // the base falls
+        [InlineData(3)] // the miss limit is reached
+        public void ALossByTheLastCreatureOfTheWinningWaveLosesOnly(int mission)
         {
-            var s = Battle(1, spawnEvery: 0.2f);
+            var s = Battle(mission, spawnEvery: 0.4f);
             HitAll(s, () => Session.Find("ExitPanel") != null);
             s.Run("tap NextWave");
             HitAll(s, () => GM.enemyCount == 0);
             Aim(s, Alive.Single(), false);
-            Object.FindObjectOfType<PlayerControl>().operatorHitPoints = 1;
+            if (mission == 1) Object.FindObjectOfType<PlayerControl>().operatorHitPoints = 1;
             Assert.Equal("Mission failed", PlayOut(s, false));
             Assert.Null(Session.Find("NextWave"));
             Assert.Equal(30000, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
-            Assert.Equal("0", PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions));
+            Assert.Equal(mission == 1 ? "0" : "0/1/2", PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions));
+        }
+
+        [Fact]
+        public void AnEndlessRunsLossPopupCountsUpToTheExactCreditsEarned()
+        {
+            var s = Battle(12, spawnEvery: 0.2f);
+            s.Wait(1);
+            foreach (var e in Alive) e.hitBox.getHit(100); // a heavy, a fast and three simple: 75 credits
+            Object.FindObjectOfType<PlayerControl>().operatorHitPoints = 0;
+            Assert.Equal("Mission failed", PlayOut(s, false));
+            Assert.Equal(30075, PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits));
+            Assert.Equal("30075", Play.Text("Credits"));
         }
 
         [Fact]
