@@ -179,6 +179,7 @@ public class EnemyControl : MonoBehaviour
                 if (enemyType == "spy")
                 {
                     Destroy(gameObject);
+                    gameMechanic.enemyStay -= 1;
                     gameMechanic.enemyCaptured += 1;
                 }
                 else

@@ -229,12 +229,12 @@ public class PlayerControl : MonoBehaviour
             // Update, and no projectile is spawned.
             bulletTrail.Emit(1);
 
-            // Both tag checks read hit.transform, so they need the ray to have hit something.
-            if(hit.transform.tag == "Enemy")
+            // With no hit there is no transform, and the shot hits nothing.
+            if(hit.transform != null && hit.transform.tag == "Enemy")
             {
                 hit.collider.gameObject.GetComponent<EnemyHitBox>().getHit(weaponPrimary.currentDamage, "hit");
             }
-            if(hit.transform.tag == "Boss")
+            if(hit.transform != null && hit.transform.tag == "Boss")
             {
                 hit.collider.gameObject.GetComponent<Enemy>().hitBoss(weaponPrimary.currentDamage);
             }
