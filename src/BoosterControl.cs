@@ -111,6 +111,7 @@ public class BoosterControl : MonoBehaviour
                 fallMult = 20f;
                 fireBarrelContainer.transform.SetParent(GameObject.FindGameObjectWithTag("Player").transform);
                 fireBarrelContainer.transform.localPosition = startContainerPos;
+                return;
             }
             // Unscaled time and a multiplier that grows each frame make the drop speed up even
             // when game time is slowed.

@@ -61,7 +61,7 @@ public class Enemy_Fast : Enemy
                 {
                     Freeze = false;
                     freezeTime = 0f;
-                    enemyAnim.speed = 1;
+                    enemyAnim.speed = boosted ? 2 : 1;
                 }
                 return;
             }

@@ -152,6 +152,8 @@ public class InputManager : MonoBehaviour
                 startTouch = deltaSwipe = Vector2.zero;
             }
         }
+        else if (Input.GetMouseButtonDown(0))
+            startTouch = Input.mousePosition;
 
         deltaSwipe = Vector2.zero;
 
