@@ -167,8 +167,9 @@ public class LotteryBtn : MonoBehaviour
 
 	public void setStart()
 	{
-		// Resets a card for a new round. The old click handler stays until the move-back phase
-		// replaces it.
+		// Resets a card for a new round. The old click handler goes, so a click before the move-back
+		// phase adds the new one opens nothing.
+		btn.onClick.RemoveAllListeners ();
 		transform.position = startPosition;
 		setInteractible (true);
 		transform.eulerAngles = Vector3.up * 180f;

@@ -115,6 +115,18 @@ namespace Tests
             Assert.Contains(shown, s.Show());
         }
 
+        [Fact]
+        public void ACardTappedInTheNextRoundsPreviewOpensNothing()
+        {
+            var s = At(null, DateTime.UtcNow.AddDays(-1));
+            s.Run("key F");
+            s.Wait(6f);
+            s.Run("tap LotteryStart");
+            s.Wait(0.3f);
+            s.Run("tap Lottery/8");
+            Assert.Contains("Diamonds: 20", s.Show());
+        }
+
         [Theory]
         [InlineData("LotteryDiamonds", 20, ShowResult.Finished, true, "Diamonds: 19")]
         [InlineData("LotteryDiamonds", 0, ShowResult.Finished, false, "Diamonds: 0")]
