@@ -174,6 +174,7 @@ public class LotteryBtn : MonoBehaviour
 		setInteractible (true);
 		transform.eulerAngles = Vector3.up * 180f;
 		text.text = string.Empty;
+		img.sprite = staticImage;
 		wasOpened = false;
 	}
 }
