@@ -89,6 +89,10 @@ public class SoundFXPlayer : MonoBehaviour
         weaponRocketID = AudioCenter.loadSound("RocketShoot", ".mp3");
     }
 
+    void OnDestroy() {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     public void refreshData()
     {
         // Both settings default to off when never saved, so a fresh install is silent.
