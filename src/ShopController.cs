@@ -274,7 +274,9 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            // Clearing the flag only on arrival blocks further swipes until the turn ends.
+            // The last step lands the drum on the slot angle. Clearing the flag only on arrival
+            // blocks further swipes until the turn ends.
+            drumTransform.rotation = rotationValue;
             rotation = false;
         }
     }
