@@ -788,6 +788,7 @@ public class ShopController : MonoBehaviour {
         radius.switchButton(false);
         reloadTime.switchButton(false);
         shootRate.switchButton(false);
+        amount.switchButton(false);
     }
 
     public void setInactiveBoosterBtns()
