@@ -64,12 +64,12 @@ public class Localisation : MonoBehaviour
 
         localDictionary.Clear();
 
-        var lines = data.text.Split('\n');
+        var lines = data.text.Split('\r', '\n');
 
         for (int i = 0; i < lines.Length; i++)
         {
             if (lines[i] == String.Empty) continue;
-            var segments = lines[i].Split(':');
+            var segments = lines[i].Split(new char[] { ':' }, 2);
 
             localDictionary.Add(segments[0], segments[1]);
         }
