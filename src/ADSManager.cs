@@ -39,13 +39,13 @@ public class ADSManager : MonoBehaviour {
 
     public static bool isReady {
         get {
-            return Advertisement.IsReady();
+            return Advertisement.IsReady(rewardId);
         }
     }
 
     public static string state {
         get {
-            return Advertisement.GetPlacementState().ToString();
+            return Advertisement.GetPlacementState(rewardId).ToString();
         }
     }
 

@@ -24,6 +24,7 @@ namespace UnityEngine.Advertisements
         public static bool IsReady() { return true; }
         public static bool IsReady(string placementId) { return true; }
         public static PlacementState GetPlacementState() { return PlacementState.Ready; }
+        public static PlacementState GetPlacementState(string placementId) { return PlacementState.Ready; }
         public static void Show(string placementId, ShowOptions options)
         {
             Shown++;
