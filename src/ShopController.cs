@@ -274,7 +274,9 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            // Clearing the flag only on arrival blocks further swipes until the turn ends.
+            // The last step lands the drum on the slot angle. Clearing the flag only on arrival
+            // blocks further swipes until the turn ends.
+            drumTransform.rotation = rotationValue;
             rotation = false;
         }
     }
@@ -786,6 +788,7 @@ public class ShopController : MonoBehaviour {
         radius.switchButton(false);
         reloadTime.switchButton(false);
         shootRate.switchButton(false);
+        amount.switchButton(false);
     }
 
     public void setInactiveBoosterBtns()
