@@ -25,7 +25,7 @@ public class BattleFieldNavigator : MonoBehaviour
 		noiseRect = noise.GetComponent<RectTransform> ();
 		// Today's UTC date must be later than the saved lottery date. The lottery never opens
 		// during the tutorial.
-		if (System.DateTime.UtcNow.Date > System.DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LotteryDate, string.Empty)) && !isTutorial)
+		if (System.DateTime.UtcNow.Date > System.DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LotteryDate, string.Empty), System.Globalization.CultureInfo.InvariantCulture) && !isTutorial)
 		{
 			panelManager.openPanel (lotteryPanel, false);
 		}

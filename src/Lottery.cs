@@ -88,7 +88,7 @@ public class Lottery : MonoBehaviour
 	public void wasOpened(int id)
 	{
 		// Saving the date here keeps the lottery from opening again until the next UTC day.
-		PlayerPrefsUtility.SetEncryptedString (RegistryManager.LotteryDate, System.DateTime.UtcNow.ToString ());
+		PlayerPrefsUtility.SetEncryptedString (RegistryManager.LotteryDate, System.DateTime.UtcNow.ToString (System.Globalization.CultureInfo.InvariantCulture));
 		// Re-enables whichever extra pick has not been used yet.
 		adsBtn.interactable = !ads;
 		diamondsBtn.interactable = !diamonds;

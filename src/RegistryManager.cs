@@ -185,7 +185,7 @@ public class RegistryManager : MonoBehaviour {
         }
         // '%' separates the local time from the snapshot, so checkTimeHack can pick one made
         // before now.
-        backups.Add(System.DateTime.Now.ToString() + '%' + backupAll());
+        backups.Add(System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture) + '%' + backupAll());
         if (backups.Count == 21) {
             backups.RemoveAt(0);
         }
@@ -200,13 +200,13 @@ public class RegistryManager : MonoBehaviour {
         }
         // A clock earlier than the last visit counts as set back; the data is then reset to the
         // newest backup dated before the current time.
-        if (System.DateTime.Now < System.DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(LastVisit))) {
+        if (System.DateTime.Now < System.DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(LastVisit), System.Globalization.CultureInfo.InvariantCulture)) {
             List<string> backups = new List<string>(PlayerPrefsUtility.GetEncryptedString(RegistryManager.ProtectBackup).Split('$'));
 
             // Searches newest first and restores only one snapshot; if none is older than now, the
             // data stays unchanged.
             for (int i = backups.Count - 1; i >= 0; i -= 1) {
-                if (System.DateTime.Parse(backups[i].Split('%')[0]) < System.DateTime.Now) {
+                if (System.DateTime.Parse(backups[i].Split('%')[0], System.Globalization.CultureInfo.InvariantCulture) < System.DateTime.Now) {
                     changeData(backups[i].Split('%')[1]);
                     break;
                 }
@@ -304,7 +304,7 @@ public class RegistryManager : MonoBehaviour {
         //LotteryForming
         if (PlayerPrefsUtility.GetEncryptedString(LotteryDate, string.Empty) == string.Empty) {
             // Setting this one day back makes the lottery look already due on the first run.
-            PlayerPrefsUtility.SetEncryptedString(LotteryDate, DateTime.UtcNow.AddDays(-1).ToString());
+            PlayerPrefsUtility.SetEncryptedString(LotteryDate, DateTime.UtcNow.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         //MissionForming

@@ -50,7 +50,7 @@ public class Weapons : MonoBehaviour {
     {
         if (pauseStatus)
         {
-            PlayerPrefsUtility.SetEncryptedString(RegistryManager.LastVisit, DateTime.Now.ToString());
+            PlayerPrefsUtility.SetEncryptedString(RegistryManager.LastVisit, DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
             RegistryManager.protectBackup();
         }
     }
