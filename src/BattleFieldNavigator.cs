@@ -1,8 +1,6 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using System;
 
 /// <summary>
 /// Building that loads the LevelChoser scene on tap, and opens the daily lottery on the first visit
