@@ -9,17 +9,17 @@ public class CameraFOVCorrect : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		if ((float)Screen.width / (float)Screen.height >= 1.6f && (float)Screen.width / (float)Screen.height < 1.8f)
+		if ((float)Screen.width / Screen.height >= 1.6f && (float)Screen.width / Screen.height < 1.8f)
 		{
 			Camera.main.orthographicSize = 4f;
 		}
 
-		if ((float)Screen.width / (float)Screen.height >= 1.3f && (float)Screen.width / (float)Screen.height < 1.6f)
+		if ((float)Screen.width / Screen.height >= 1.3f && (float)Screen.width / Screen.height < 1.6f)
 		{
 			Camera.main.orthographicSize = 5.4f;
 		}
 
-		if ((float)Screen.width / (float)Screen.height >= 1.8f)
+		if ((float)Screen.width / Screen.height >= 1.8f)
 		{
 			Camera.main.orthographicSize = 3.6f;
 		}

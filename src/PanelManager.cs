@@ -23,7 +23,7 @@ public class PanelManager : MonoBehaviour
 		panel.SetActive (true);
 		// The close overlay becomes the panel's first child, behind its content.
 		// closeLastPanel(true) destroys child 0, expecting this overlay.
-		tempGO = Instantiate (closePanel) as GameObject;
+		tempGO = Instantiate (closePanel);
 		if (!isTutorial)
 		{
 			// In tutorial mode the overlay gets no listeners, so tapping outside the panel does
@@ -58,7 +58,7 @@ public class PanelManager : MonoBehaviour
 		panel.SetActive (true);
 		if (!closePanel)
 		{
-			tempGO = Instantiate (this.closePanel) as GameObject;
+			tempGO = Instantiate (this.closePanel);
 			tempGO.transform.SetParent (panel.transform);
 			tempGO.transform.localPosition = Vector3.zero;
 			tempGO.transform.SetSiblingIndex (0);
