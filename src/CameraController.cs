@@ -52,15 +52,15 @@ public class CameraController : MonoBehaviour
     /// <summary>
     /// The shift is added to the current target, so repeated calls stack.
     /// </summary>
-    public void addPositionY(float position)
+    public void addPositionY(float shift)
     {
         closeDoors();
-        StartCoroutine(delay(position));
+        StartCoroutine(delay(shift));
     }
-    IEnumerator delay(float position)
+    IEnumerator delay(float shift)
     {
         yield return new WaitForSeconds(1);
-        towardsVector.y += position;
+        towardsVector.y += shift;
         played = false;
     }
 

@@ -79,10 +79,10 @@ public class LoadManager : MonoBehaviour {
     }
 
     private void loadTips() {
-        foreach (var lv in Localisation.instance.localDictionary) {
+        foreach (var entry in Localisation.instance.localDictionary) {
             // Any key containing "tip_" anywhere counts as a tip, not only keys starting with it.
-            if (lv.Key.Contains("tip_")) {
-                tips.Add(lv.Value);
+            if (entry.Key.Contains("tip_")) {
+                tips.Add(entry.Value);
             }
         }
     }

@@ -159,9 +159,9 @@ public class LotteryBtn : MonoBehaviour
 		isMove = true;
 	}
 
-	public void setInteractible(bool input)
+	public void setInteractible(bool interactable)
 	{
-		btn.interactable = input;
+		btn.interactable = interactable;
 	}
 
 	public void setStart()

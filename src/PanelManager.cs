@@ -44,10 +44,10 @@ public class PanelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Here, closePanel true means no overlay is added. Such panels must be closed with
+	/// With withoutOverlay true no overlay is added. Such panels must be closed with
 	/// closeLastPanel(false).
 	/// </summary>
-	public void openPanel(GameObject panel, bool closePanel)
+	public void openPanel(GameObject panel, bool withoutOverlay)
 	{
 		if (panelsList.Contains(panel))
 		{
@@ -56,7 +56,7 @@ public class PanelManager : MonoBehaviour
 		openPanelsCount++;
 		panelsList.Add (panel);
 		panel.SetActive (true);
-		if (!closePanel)
+		if (!withoutOverlay)
 		{
 			tempGO = Instantiate (this.closePanel);
 			tempGO.transform.SetParent (panel.transform);
