@@ -169,8 +169,7 @@ public class Lottery : MonoBehaviour
 	public void oneYetDiamons()
 	{
 		// Nothing unlocks unless one diamond was actually subtracted.
-		bool isSucsefully = resourcesPanel.subDiamonds (1);
-		if (isSucsefully)
+		if (resourcesPanel.subDiamonds (1))
 		{
 			adsBtn.interactable = false;
 			diamonds = true;

@@ -487,8 +487,7 @@ public class Tutorial : MonoBehaviour
 
 				// Same fixed popup offset in every refinery branch, so the hint sits at the same
 				// spot whichever branch runs.
-				Vector2 pos = new Vector2 (110f, 260f);
-				popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = pos;
+				popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (110f, 260f);
 
 			} else if (PlayerPrefsUtility.GetEncryptedInt (RegistryManager.refineryVisit) == 1) {
 
@@ -517,8 +516,7 @@ public class Tutorial : MonoBehaviour
 
 					popupPanel.tapText.SetActive (true);
 
-					Vector2 pos = new Vector2 (110f, 260f);
-					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = pos;
+					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (110f, 260f);
 				} else if (PlayerPrefsUtility.GetEncryptedInt (RegistryManager.refineInProgress) == 1) {
 					popupPanel.index = 0;
 
@@ -547,8 +545,7 @@ public class Tutorial : MonoBehaviour
 
 					popupPanel.showHelp (GameObject.FindGameObjectWithTag ("MainCanvas").transform, false, false);
 
-					Vector2 pos = new Vector2 (110f, 260f);
-					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = pos;
+					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (110f, 260f);
 				} else if (PlayerPrefsUtility.GetEncryptedInt (RegistryManager.refineFinished) == 1) {
 					popupPanel.index = 0;
 
@@ -575,8 +572,7 @@ public class Tutorial : MonoBehaviour
 
 					popupPanel.showHelp (GameObject.FindGameObjectWithTag ("MainCanvas").transform, false, false);
 
-					Vector2 pos = new Vector2 (110f, 260f);
-					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = pos;
+					popupPanel.tempGO.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (110f, 260f);
 				}
 			}
 
