@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,7 +67,6 @@ public class GameMechanic : MonoBehaviour
     /// True when the next Update may spawn. Each spawn clears it, and enemyCooldown sets it again.
     /// </summary>
     [HideInInspector] public bool canSpawn = true;
-    [HideInInspector] private int randomPlane;
     private int randomEnemy;
     private float randomEnemyZAngle;
     private GameObject tempGO;
@@ -117,8 +115,6 @@ public class GameMechanic : MonoBehaviour
     private int enemyCaptureToWin;
     private int collectResourceToWin;
 
-    private float tempDepth = 1f;
-
     public GameObject getResourceImg;
         
 
@@ -131,8 +127,6 @@ public class GameMechanic : MonoBehaviour
     public Text MissionInfoText;
     public Text EnemyLeft;
     public Text tapOnScreenText;
-    private static Dictionary<String,int> co;
-    private static Dictionary<string, int> cp;
     
     // Start is called before the first frame update
     void Start()
@@ -342,7 +336,6 @@ public class GameMechanic : MonoBehaviour
         int index = 0;
         foreach (var enemyPrefab in enemy)
         {
-            var temp = enemyPrefab.GetComponent<Enemy>();
             if(enemyPrefab.GetComponent<Enemy>().getType() == randomType)
                 index = enemy.IndexOf(enemyPrefab);
         }
@@ -735,8 +728,8 @@ public class GameMechanic : MonoBehaviour
         {
             // Create the icon under parent to copy its pose, then move it to gameField so it
             // outlives parent.
-            GameObject temp = Instantiate(getResourceImg, parent.position, parent.rotation, parent);
-            temp.transform.SetParent(gameField.transform);
+            GameObject icon = Instantiate(getResourceImg, parent.position, parent.rotation, parent);
+            icon.transform.SetParent(gameField.transform);
             resourceCollected++;
         }
     }
