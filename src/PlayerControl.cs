@@ -2,7 +2,6 @@ using System.Collections;
 using CnControls;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 /// <summary>
 /// Stationary gun controller: turns the game field rather than the player, fires the active weapon,
@@ -22,12 +21,10 @@ public class PlayerControl : MonoBehaviour
 
     #region private Values
 
-    private int healthStep = 1;
-
     private GameObject player;
 
     private Vector3 playerPosition;
-    private Vector3 tempPlayerPosition;
+    private Vector3 aimOrigin;
     private Vector3 shootVector;
     private Vector3 startShootVec;
     private Vector3 rotateVector;
@@ -45,7 +42,7 @@ public class PlayerControl : MonoBehaviour
     public float droneHitPoints = 5;
     public float operatorHitPoints = 10;
 
-    private float MaxOpeatorHP, MaxDroneHP;
+    private float MaxOperatorHP, MaxDroneHP;
 
     public float shakeForce = 2.5f;
 
@@ -78,9 +75,6 @@ public class PlayerControl : MonoBehaviour
     public UnityEngine.Events.UnityAction weaponSwapAction = delegate { };
 
     #endregion
-    #region debug
-    private long totalMemory;
-    #endregion
 
     #region
 
@@ -100,10 +94,10 @@ public class PlayerControl : MonoBehaviour
 
         playerPosition = player.transform.position;
 
-        tempPlayerPosition = playerPosition;
+        aimOrigin = playerPosition;
         // The aim ray starts half a unit below the player so it lines up with the laser sight
         // rather than the player's origin.
-        tempPlayerPosition.y -= .5f;
+        aimOrigin.y -= .5f;
 
         rotateVector = gameField.transform.rotation.eulerAngles;
 
@@ -122,11 +116,11 @@ public class PlayerControl : MonoBehaviour
         currentAmmo = ammoAmount = (int)weaponPrimary.currentAmmo;
 
         ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-        ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+        ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
 
         weaponPrimary.gameObject.SetActive(true);
 
-        MaxOpeatorHP = operatorHitPoints;
+        MaxOperatorHP = operatorHitPoints;
         MaxDroneHP = droneHitPoints;
 
         // Health bars are drawn once at full; the drone bar then stays hidden until something
@@ -161,7 +155,7 @@ public class PlayerControl : MonoBehaviour
 
 		// The hit is kept for shoot(), so rifle shots use the ray from the latest frame. With no
 		// hit, distance is 0 and the laser collapses.
-		Physics.Raycast(tempPlayerPosition, Vector3.forward, out hit, 200f);
+		Physics.Raycast(aimOrigin, Vector3.forward, out hit, 200f);
         laser.transform.localScale = new Vector3(1, 1, hit.distance);
     }
 
@@ -219,7 +213,7 @@ public class PlayerControl : MonoBehaviour
             weaponPrimary.subAmmoLeft();
 
 			ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-            ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+            ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
 
             StartCoroutine(_charge(weaponPrimary.currentShootRate));
         }
@@ -248,7 +242,7 @@ public class PlayerControl : MonoBehaviour
             weaponPrimary.subAmmoLeft();
 
             ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-            ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+            ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
             StartCoroutine(_charge(weaponPrimary.currentShootRate));
         }
         else
@@ -274,7 +268,7 @@ public class PlayerControl : MonoBehaviour
             weaponPrimary.subAmmoLeft();
 
             ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-            ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+            ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
             StartCoroutine(_charge(weaponPrimary.currentShootRate));
         }
     }
@@ -380,7 +374,7 @@ public class PlayerControl : MonoBehaviour
         currentAmmo = ammoAmount;
         weaponPrimary.reload();
 		ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-        ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+        ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
         reload = false;
     }
 
@@ -403,7 +397,7 @@ public class PlayerControl : MonoBehaviour
         currentAmmo = (int)weaponPrimary.ammoLeft;
         ammoAmount = (int)weaponPrimary.currentAmmo;
         ammoCount.text = $"{currentAmmo}/{ammoAmount}";
-		ammoCountImage.fillAmount = (float)currentAmmo / (float)ammoAmount;
+		ammoCountImage.fillAmount = (float)currentAmmo / ammoAmount;
 
         weaponPrimary.gameObject.SetActive(true);
         weaponSecondary.gameObject.SetActive(false);
@@ -420,7 +414,7 @@ public class PlayerControl : MonoBehaviour
 
     public void updateHealthStatus()
     {
-        operatorHealthImage.fillAmount = operatorHitPoints / MaxOpeatorHP;
+        operatorHealthImage.fillAmount = operatorHitPoints / MaxOperatorHP;
 		droneHealthImage.fillAmount = droneHitPoints / MaxDroneHP;
     }
 
