@@ -35,13 +35,13 @@ public class RewardPopUp : MonoBehaviour
 	#endregion
 
 	#region ContcreteReward
-	private List<Text> tempAmountTexts = new List<Text>();
+	private List<Text> amountTexts = new List<Text>();
 
-	private float[] deltaAmount;
+	private float[] shownAmount;
 
 	private float[] amountAfterReward;
 
-	private RewardItemTypes[] tempTypes;
+	private RewardItemTypes[] rewardTypes;
 
 	public enum RewardItemTypes
 	{
@@ -66,13 +66,13 @@ public class RewardPopUp : MonoBehaviour
 		// Runs the count-down every frame after the first tap until every amount text reads zero.
 		if(panelCopy != null && countBegan)
 		{
-			for(byte i = 0; i < tempAmountTexts.Count; i++)
+			for(byte i = 0; i < amountTexts.Count; i++)
 			{
-				decreaseNum(tempAmountTexts[i], i);
+				decreaseNum(amountTexts[i], i);
 
 				// Stops as soon as every text is zero, even within the loop; isTextZero also
 				// clamps negatives to 0.
-				if(tempAmountTexts.TrueForAll(isTextZero))
+				if(amountTexts.TrueForAll(isTextZero))
 					countBegan = false;
 			}
 		}
@@ -80,7 +80,7 @@ public class RewardPopUp : MonoBehaviour
 
 	public void createRewardPanel(RewardItemTypes[] itemTypes, int[] amounts, bool needToAddInRegManager, UnityEngine.Events.UnityAction actionOnClose)
 	{
-		tempAmountTexts.Clear();
+		amountTexts.Clear();
 		mainCanvas = GameObject.FindGameObjectWithTag("MainCanvas").GetComponent<Canvas>();
 
 		panelCopy = Instantiate(panelPrefab, mainCanvas.transform);
@@ -98,7 +98,7 @@ public class RewardPopUp : MonoBehaviour
 			tempGO.transform.localScale = Vector3.one;
 			// amounts and itemTypes are paired by index and must be the same length.
 			tempGO.transform.GetChild(0).GetComponent<Text>().text = amounts[p].ToString();
-			tempAmountTexts.Add(tempGO.transform.GetChild(0).GetComponent<Text>());
+			amountTexts.Add(tempGO.transform.GetChild(0).GetComponent<Text>());
 			tempGO.transform.GetChild(1).GetComponent<Image>().sprite = rewardSprites[(int)itemTypes[p]];
 		}
         
@@ -115,18 +115,18 @@ public class RewardPopUp : MonoBehaviour
 	{
 		countBegan = true;
         
-		deltaAmount = new float[amounts.Length];
-		amountAfterReward = new float[deltaAmount.Length];
+		shownAmount = new float[amounts.Length];
+		amountAfterReward = new float[shownAmount.Length];
 
-		tempTypes = itemTypes;
+		rewardTypes = itemTypes;
 
-		for(byte p = 0; p < deltaAmount.Length; p++)
+		for(byte p = 0; p < shownAmount.Length; p++)
 		{
 			// The saved value before the reward is the starting point that climbs as the popup
 			// count falls.
-			deltaAmount[p] = PlayerPrefsUtility.GetEncryptedInt(itemTypes[p].ToString());
+			shownAmount[p] = PlayerPrefsUtility.GetEncryptedInt(itemTypes[p].ToString());
 
-			amountAfterReward[p] = deltaAmount[p] + amounts[p];
+			amountAfterReward[p] = shownAmount[p] + amounts[p];
 		}
 
 		// When false, the panel only animates and nothing is saved.
@@ -170,20 +170,20 @@ public class RewardPopUp : MonoBehaviour
 	{
 		// Step grows with the remaining amount: at 500 with fixedDeltaTime 0.02 it is 100*50*0.02
 		// = 100 per frame; at 29 or below it is 2.
-		var deltaDecAmount = int.Parse(t.text) / 10 > 2 ? 100 * (int.Parse(t.text) / 10) * Time.fixedDeltaTime : 100 * Time.fixedDeltaTime;
-		deltaAmount[index] += deltaDecAmount;
+		var step = int.Parse(t.text) / 10 > 2 ? 100 * (int.Parse(t.text) / 10) * Time.fixedDeltaTime : 100 * Time.fixedDeltaTime;
+		shownAmount[index] += step;
 
-		if((int)(int.Parse(t.text) - deltaDecAmount) <= 0)
+		if((int)(int.Parse(t.text) - step) <= 0)
 		{
 			// When this step reaches zero, shows the exact final total so truncation along the way
 			// doesn't leave it off.
-			resources.addRewardOnResPanel(tempTypes[index], (int)amountAfterReward[index]);
+			resources.addRewardOnResPanel(rewardTypes[index], (int)amountAfterReward[index]);
 			t.text = 0.ToString();
 		}
 		else
 		{
-			resources.addRewardOnResPanel(tempTypes[index], (int)deltaAmount[index]);
-			t.text = ((int)(int.Parse(t.text) - deltaDecAmount)).ToString();
+			resources.addRewardOnResPanel(rewardTypes[index], (int)shownAmount[index]);
+			t.text = ((int)(int.Parse(t.text) - step)).ToString();
 		}
 	}
 
