@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
-using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.Events;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// A short-lived effect that destroys itself 1.5 s after spawning.
