@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds a weapon's base stats, upgrade levels and the values derived from them. Each level
-/// multiplies a stat by 1.2, or by 1.1 for accuracy and radius.
+/// multiplies or divides a stat by 1.2, or by 1.1 for accuracy and radius.
 /// </summary>
 public class WeaponControl : MonoBehaviour
 {
