@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using System.Collections.Generic;
 
 /// <summary>
 /// Walks toward the base in a loop of slow crawl and fast jump, switching speed when the "Blend"
