@@ -105,7 +105,7 @@ public class EnemyControl : MonoBehaviour
             {
                 freezeTime += Time.deltaTime;
                 // Freeze length here is fixed at 8 seconds.
-                if(freezeTime >= 8f)
+                if(freezeTime >= ConstantsAndStuff.freezeTime)
                 {
                     freezed = false;
                     freezeTime = 0f;
