@@ -12,7 +12,7 @@ public class EnemyInfo : MonoBehaviour
     public float power;
     public int reward;
 
-    [HideInInspector] void Start()
+    void Start()
     {
     }
 
