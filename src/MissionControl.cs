@@ -234,12 +234,12 @@ public class MissionControl : MonoBehaviour {
 
         // Saved as '/'-joined lists, e.g. "credit:2000/iron:20/uranium:2/diamond:5".
         string sReward = string.Join("/", reward.ToArray());
-        string eReward = string.Join("/", enemyTypes.ToArray());
+        string sEnemies = string.Join("/", enemyTypes.ToArray());
 
         PlayerPrefsUtility.SetEncryptedString(RegistryManager.currentMission, missionNumber.ToString());
         PlayerPrefsUtility.SetEncryptedString(RegistryManager.currentMissionType, missionType);
         PlayerPrefsUtility.SetEncryptedString(RegistryManager.currentMissionReward, sReward);
-        PlayerPrefsUtility.SetEncryptedString(RegistryManager.currentMissionEnemiesType, eReward);
+        PlayerPrefsUtility.SetEncryptedString(RegistryManager.currentMissionEnemiesType, sEnemies);
         PlayerPrefsUtility.SetEncryptedInt(RegistryManager.currentMissionWaves, wavesToWin);
         PlayerPrefsUtility.SetEncryptedInt(RegistryManager.currentMissionEnemiesCount, enemyCountToWin);
         PlayerPrefsUtility.SetEncryptedInt(RegistryManager.currentMissionCaptureEnemies, captureEnemy);
@@ -260,14 +260,14 @@ public class MissionControl : MonoBehaviour {
         }
 
         RewardPopUp.RewardItemTypes[] rewardItemTypes = new RewardPopUp.RewardItemTypes[this.Reward.Count];
-        int[] rices = new int[this.Reward.Count];
+        int[] amounts = new int[this.Reward.Count];
 
         for (byte i = 0; i < rewardItemTypes.Length; ++i)
         {
             string[] temp = this.Reward[i].Split(':');
 
             // Amounts are the part after ':', e.g. "iron:20" gives 20.
-            rices[i] = int.Parse(temp[1]);
+            amounts[i] = int.Parse(temp[1]);
 
             switch (temp[0])
             {
@@ -286,7 +286,7 @@ public class MissionControl : MonoBehaviour {
             }
         }
 
-        FindObjectOfType<RewardPopUp>().createRewardPanel(rewardItemTypes, rices, true, actionToPerform);
+        FindObjectOfType<RewardPopUp>().createRewardPanel(rewardItemTypes, amounts, true, actionToPerform);
 
         string completeMissionSaver = PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions, string.Empty);
 
