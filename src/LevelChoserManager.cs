@@ -266,9 +266,9 @@ public class LevelChoserManager : MonoBehaviour {
             }
 
             // Copied so each button's listener keeps its own enemy index.
-            byte tempT = e;
+            byte enemyIndex = e;
             tempGO = Instantiate(enemyPrefabs[e], enemyContentPanel);
-            tempGO.AddComponent<Button>().onClick.AddListener(() => { monsterInfo(tempT); });
+            tempGO.AddComponent<Button>().onClick.AddListener(() => { monsterInfo(enemyIndex); });
             tempGO.transform.localScale = Vector3.one;
         }
 
@@ -283,9 +283,9 @@ public class LevelChoserManager : MonoBehaviour {
         // Every mission except 0 and 1 also shows enemyPrefabs[3], info type 3.
         if (missionNum != 0 && missionNum != 1)
         {
-            byte tempT = 3;
+            byte enemyIndex = 3;
             tempGO = Instantiate(enemyPrefabs[3], enemyContentPanel);
-            tempGO.AddComponent<Button>().onClick.AddListener(() => { monsterInfo(tempT); });
+            tempGO.AddComponent<Button>().onClick.AddListener(() => { monsterInfo(enemyIndex); });
             tempGO.transform.localScale = Vector3.one;
         }
 
@@ -341,7 +341,7 @@ public class LevelChoserManager : MonoBehaviour {
 
         panelManager.openPanel(monsterInfoPanel, false);
 
-        Vector3 tempval = zooCamera.transform.position;
+        Vector3 cameraPosition = zooCamera.transform.position;
 
         switch (type)
         {
@@ -350,39 +350,39 @@ public class LevelChoserManager : MonoBehaviour {
                 monsterSpeedAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().speed.ToString();
                 monsterPowerAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().power.ToString();
                 monsterDescriptionText.text = enemyPrefabs[type].GetComponent<EnemyInfo>().getDescription();
-                tempval.z = -271;
+                cameraPosition.z = -271;
                 break;
             case 1:
                 monsterHealthAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().health.ToString();
                 monsterSpeedAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().speed.ToString();
                 monsterPowerAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().power.ToString();
                 monsterDescriptionText.text = enemyPrefabs[type].GetComponent<EnemyInfo>().getDescription();
-                tempval.z = -276.3f;
+                cameraPosition.z = -276.3f;
                 break;
             case 2:
                 monsterHealthAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().health.ToString();
                 monsterSpeedAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().speed.ToString();
                 monsterPowerAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().power.ToString();
                 monsterDescriptionText.text = enemyPrefabs[type].GetComponent<EnemyInfo>().getDescription();
-                tempval.z = -290;
+                cameraPosition.z = -290;
                 break;
             case 3:
                 monsterHealthAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().health.ToString();
                 monsterSpeedAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().speed.ToString();
                 monsterPowerAmount.text = enemyPrefabs[type].GetComponent<EnemyInfo>().power.ToString();
                 monsterDescriptionText.text = enemyPrefabs[type].GetComponent<EnemyInfo>().getDescription();
-                tempval.z = -280.9f;
+                cameraPosition.z = -280.9f;
                 break;
             case 4:
                 monsterHealthAmount.text = captureEnemyPrefab[0].GetComponent<EnemyInfo>().health.ToString();
                 monsterSpeedAmount.text = captureEnemyPrefab[0].GetComponent<EnemyInfo>().speed.ToString();
                 monsterPowerAmount.text = captureEnemyPrefab[0].GetComponent<EnemyInfo>().power.ToString();
                 monsterDescriptionText.text = captureEnemyPrefab[0].GetComponent<EnemyInfo>().getDescription();
-                tempval.z = -285.5f;
+                cameraPosition.z = -285.5f;
                 break;
         }
 
-        zooCamera.transform.position = tempval;
+        zooCamera.transform.position = cameraPosition;
     }
 
     public void closeMonsterInfo()
