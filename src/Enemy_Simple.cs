@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class Enemy_Simple : Enemy {
     private float blendCount;
-    private float counter = 3f;
-    private float subCount = 1.5f;
+    private float crawlCountdown = 3f;
+    private float jumpCountdown = 1.5f;
 
     private bool jump;
 
@@ -123,9 +123,9 @@ public class Enemy_Simple : Enemy {
             {
                 // Crawl phase: after 3 seconds the blend ramps up over about half a second, then
                 // speed becomes 3.
-                counter -= Time.deltaTime;
+                crawlCountdown -= Time.deltaTime;
                 gameObject.transform.Translate(-Vector3.forward * Time.deltaTime * speed);
-                if (counter <= 0f)
+                if (crawlCountdown <= 0f)
                 {
                     blendCount += Time.deltaTime * 2f;
                     enemyAnim.SetFloat("Blend", blendCount);
@@ -133,7 +133,7 @@ public class Enemy_Simple : Enemy {
                     {
                         jump = true;
                         speed = 3f;
-                        counter = 3f;
+                        crawlCountdown = 3f;
                         blendCount = 1f;
                         enemyAnim.SetFloat("Blend", blendCount);
                     }
@@ -141,9 +141,9 @@ public class Enemy_Simple : Enemy {
             }
             else {
                 // Jump phase: after 1.5 seconds the blend ramps back down and speed returns to 1.
-                subCount -= Time.deltaTime;
+                jumpCountdown -= Time.deltaTime;
                 gameObject.transform.Translate(-Vector3.forward * Time.deltaTime * speed);
-                if (subCount <= 0f)
+                if (jumpCountdown <= 0f)
                 {
                     blendCount -= Time.deltaTime*2f;
                     enemyAnim.SetFloat("Blend", blendCount);
@@ -151,7 +151,7 @@ public class Enemy_Simple : Enemy {
                     {
                         jump = false;
                         speed = 1f;
-                        subCount = 1.5f;
+                        jumpCountdown = 1.5f;
                         blendCount = 0f;
                         enemyAnim.SetFloat("Blend", blendCount);
                     }
