@@ -38,7 +38,7 @@ public class Accuracy : MonoBehaviour
     public void upgrade()
     {
         int level = Weapons.weapons[shopController.id].accuracyLevel;
-        shopController.upgade(level, "accuracy");
+        shopController.upgrade(level, "accuracy");
     }
 
     public void switchButton(bool active)

@@ -36,7 +36,7 @@ public class Ammo : MonoBehaviour
     public void upgrade()
     {
         int level = Weapons.weapons[shopController.id].ammoLevel;
-        shopController.upgade(level, "ammo");
+        shopController.upgrade(level, "ammo");
     }
 
     public void switchButton(bool active)

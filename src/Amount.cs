@@ -35,7 +35,7 @@ public class Amount : MonoBehaviour
     public void upgrade()
     {
         int level = Weapons.weapons[shopController.id].amountLevel;
-        shopController.upgade(level, "amount");
+        shopController.upgrade(level, "amount");
     }
 
     public void switchButton(bool active)

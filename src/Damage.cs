@@ -37,7 +37,7 @@ public class Damage : MonoBehaviour
     public void upgrade()
     {
         int level = Weapons.weapons[shopController.id].damageLevel;
-        shopController.upgade(level, "damage");
+        shopController.upgrade(level, "damage");
     }
 
     public void switchButton(bool active)

@@ -38,7 +38,7 @@ public class Radius: MonoBehaviour
     {
         // Passes the current level so ShopController can scale the price by level + 1.
         int tmp = Weapons.weapons[shopController.id].radiusLevel;
-        shopController.upgade(tmp, "radius");
+        shopController.upgrade(tmp, "radius");
 
     }
 

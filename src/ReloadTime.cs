@@ -39,7 +39,7 @@ public class ReloadTime : MonoBehaviour
         // The current reload level sets the upgrade price, so it must be read before
         // Weapons.upgrade raises it.
         int tmp = Weapons.weapons[shopController.id].reloadTimeLevel;
-        shopController.upgade(tmp, "reloadTime");
+        shopController.upgrade(tmp, "reloadTime");
     }
 
 

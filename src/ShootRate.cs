@@ -36,9 +36,9 @@ public class ShootRate: MonoBehaviour
 	
 	public void upgrade()
     {
-        // The current shoot rate level sets the upgrade price in ShopController.upgade.
+        // The current shoot rate level sets the upgrade price in ShopController.upgrade.
         int tmp = Weapons.weapons[shopController.id].shootRateLevel;
-        shopController.upgade(tmp, "shootRate");
+        shopController.upgrade(tmp, "shootRate");
     }
 
     public void switchButton(bool active)

@@ -542,7 +542,7 @@ public class ShopController : MonoBehaviour {
 	/// level is the stat's level before the upgrade; the cost multiplier is upgradeFactor × (level
 	/// + 1).
 	/// </summary>
-	public void upgade(int level, string param)
+	public void upgrade(int level, string param)
 	{
         SoundFXPlayer.instance.buttonClick();
         buyPanel.showBuyPanelTwoResources(canvas, () => 
