@@ -160,7 +160,7 @@ public class ShopController : MonoBehaviour {
     /// True while the drum is turning; Update ignores new swipes until LateUpdate reaches the
     /// target angle.
     /// </summary>
-    private bool rotation = false;
+    private bool rotating = false;
 
     private Quaternion rotationValue;
 
@@ -221,7 +221,7 @@ public class ShopController : MonoBehaviour {
         {
             return;
         }
-        if (!rotation)
+        if (!rotating)
         {
             if (isWeaponPanel)
             {
@@ -277,7 +277,7 @@ public class ShopController : MonoBehaviour {
             // The last step lands the drum on the slot angle. Clearing the flag only on arrival
             // blocks further swipes until the turn ends.
             drumTransform.rotation = rotationValue;
-            rotation = false;
+            rotating = false;
         }
     }
 
@@ -304,7 +304,7 @@ public class ShopController : MonoBehaviour {
             AudioSource.PlayClipAtPoint(rotateSound, Camera.main.transform.position, 0.1f);
 
             showWeaponInfo(currentWeaponIndex);
-            rotation = true;
+            rotating = true;
         }
         else
         {
@@ -326,7 +326,7 @@ public class ShopController : MonoBehaviour {
 
             showWeaponInfo(currentWeaponIndex);
 
-            rotation = true;
+            rotating = true;
 
         }
     }
@@ -356,16 +356,16 @@ public class ShopController : MonoBehaviour {
         
         weaponName.text = Weapons.weapons[id].weaponName;
 
-        bool newWeapon = Weapons.hasWeapon(Weapons.weapons[id].id);
+        bool owned = Weapons.hasWeapon(Weapons.weapons[id].id);
         // Owned weapons hide the buy button; unowned ones show it and get no upgrade buttons.
-        buyButton.gameObject.SetActive(!newWeapon);
+        buyButton.gameObject.SetActive(!owned);
 
         amount.gameObject.SetActive(false);
         accuracy.gameObject.SetActive(false);
         radius.gameObject.SetActive(false);
 
         // Levels run 0..5 with an upgrade button; at 6 the bar shows only the current value.
-        if (Weapons.weapons[id].shootRateLevel < 6 && newWeapon)
+        if (Weapons.weapons[id].shootRateLevel < 6 && owned)
         {
             // Shown rate is 1/(shootRate / 1.2^level): shootRate 0.5 at level 1 shows 2.4, the
             // next level 2.88.
@@ -374,21 +374,21 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            if (newWeapon)
+            if (owned)
                 shootRate.updateValue((1f / (Weapons.weapons[id].shootRate / Mathf.Pow(1.2f, Weapons.weapons[id].shootRateLevel))));
             else
                 shootRate.updateValue((1f / (Weapons.weapons[id].shootRate / Mathf.Pow(1.2f, 1))));
             shootRate.switchButton(false);
         }
 
-        if (Weapons.weapons[id].damageLevel < 6 && newWeapon)
+        if (Weapons.weapons[id].damageLevel < 6 && owned)
         {
             damage.updateValue(Weapons.weapons[id].shopDamage * Mathf.Pow(1.2f, Weapons.weapons[id].damageLevel), Weapons.weapons[id].shopDamage * Mathf.Pow(1.2f, Weapons.weapons[id].damageLevel + 1));
             damage.switchButton(true);
         }
         else
         {
-            if (newWeapon)
+            if (owned)
                 damage.updateValue(Weapons.weapons[id].shopDamage * Mathf.Pow(1.2f, Weapons.weapons[id].damageLevel));
             else
                 damage.updateValue(Weapons.weapons[id].shopDamage * Mathf.Pow(1.2f, 1));
@@ -396,21 +396,21 @@ public class ShopController : MonoBehaviour {
         }
             
 
-        if (Weapons.weapons[id].ammoLevel < 6 && newWeapon)
+        if (Weapons.weapons[id].ammoLevel < 6 && owned)
         {
             ammo.updateValue(Weapons.weapons[id].ammo * Mathf.Pow(1.2f, Weapons.weapons[id].ammoLevel), Weapons.weapons[id].ammo * Mathf.Pow(1.2f, Weapons.weapons[id].ammoLevel + 1));
             ammo.switchButton(true);
         }
         else
         {
-            if (newWeapon)
+            if (owned)
                 ammo.updateValue(Weapons.weapons[id].ammo * Mathf.Pow(1.2f, Weapons.weapons[id].ammoLevel));
             else
                 ammo.updateValue(Weapons.weapons[id].ammo * Mathf.Pow(1.2f, 1));
             ammo.switchButton(false);
         }
             
-        if (Weapons.weapons[id].reloadTimeLevel < 6 && newWeapon)
+        if (Weapons.weapons[id].reloadTimeLevel < 6 && owned)
         {
             // Reload time shrinks by 1.2 per level: 2 s at level 1 is about 1.67 s, at level 2
             // about 1.39 s.
@@ -419,7 +419,7 @@ public class ShopController : MonoBehaviour {
         }
         else
         {
-            if (newWeapon)
+            if (owned)
                 reloadTime.updateValue(Weapons.weapons[id].reloadTime / Mathf.Pow(1.2f, Weapons.weapons[id].reloadTimeLevel));
             else
                 reloadTime.updateValue(Weapons.weapons[id].reloadTime / Mathf.Pow(1.2f, 1));
@@ -433,21 +433,21 @@ public class ShopController : MonoBehaviour {
             amount.gameObject.SetActive(true);
             accuracy.gameObject.SetActive(true);
 
-            if (Weapons.weapons[id].amountLevel < 6 && newWeapon)
+            if (Weapons.weapons[id].amountLevel < 6 && owned)
             {
                 amount.updateValue(Weapons.weapons[id].amount * Mathf.Pow(1.2f, Weapons.weapons[id].amountLevel), Weapons.weapons[id].amount * Mathf.Pow(1.2f, Weapons.weapons[id].amountLevel + 1));
                 amount.switchButton(true);
             }
             else
             {
-                if (newWeapon)
+                if (owned)
                     amount.updateValue(Weapons.weapons[id].amount * Mathf.Pow(1.2f, Weapons.weapons[id].amountLevel));
                 else
                     amount.updateValue(Weapons.weapons[id].amount * Mathf.Pow(1.2f, 1));
                 amount.switchButton(false);
             }
 
-            if (Weapons.weapons[id].accuracyLevel < 6 && newWeapon)
+            if (Weapons.weapons[id].accuracyLevel < 6 && owned)
             {
                 // Accuracy is divided by 1.1 per level, so smaller is better and the bar's own
                 // scale decides the fill.
@@ -456,7 +456,7 @@ public class ShopController : MonoBehaviour {
             }
             else
             {
-                if (newWeapon)
+                if (owned)
                     accuracy.updateValue(Weapons.weapons[id].accuracy / Mathf.Pow(1.1f, Weapons.weapons[id].accuracyLevel));
                 else
                     accuracy.updateValue(Weapons.weapons[id].accuracy / Mathf.Pow(1.1f, 1));
@@ -469,14 +469,14 @@ public class ShopController : MonoBehaviour {
         {
             radius.gameObject.SetActive(true);
 
-            if (Weapons.weapons[id].radiusLevel < 6 && newWeapon)
+            if (Weapons.weapons[id].radiusLevel < 6 && owned)
             {
                 radius.updateValue(Weapons.weapons[id].radius * Mathf.Pow(1.1f, Weapons.weapons[id].radiusLevel), Weapons.weapons[id].radius * Mathf.Pow(1.1f, Weapons.weapons[id].radiusLevel + 1));
                 radius.switchButton(true);
             }
             else
             {
-                if (newWeapon)
+                if (owned)
                     radius.updateValue(Weapons.weapons[id].radius * Mathf.Pow(1.1f, Weapons.weapons[id].radiusLevel));
                 else
                     radius.updateValue(Weapons.weapons[id].radius * Mathf.Pow(1.1f, 1));
