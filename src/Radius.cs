@@ -37,8 +37,8 @@ public class Radius: MonoBehaviour
 	public void upgrade()
     {
         // Passes the current level so ShopController can scale the price by level + 1.
-        int tmp = Weapons.weapons[shopController.id].radiusLevel;
-        shopController.upgrade(tmp, "radius");
+        int level = Weapons.weapons[shopController.id].radiusLevel;
+        shopController.upgrade(level, "radius");
 
     }
 

@@ -38,8 +38,8 @@ public class ReloadTime : MonoBehaviour
     {
         // The current reload level sets the upgrade price, so it must be read before
         // Weapons.upgrade raises it.
-        int tmp = Weapons.weapons[shopController.id].reloadTimeLevel;
-        shopController.upgrade(tmp, "reloadTime");
+        int level = Weapons.weapons[shopController.id].reloadTimeLevel;
+        shopController.upgrade(level, "reloadTime");
     }
 
 

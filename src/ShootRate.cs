@@ -37,8 +37,8 @@ public class ShootRate: MonoBehaviour
 	public void upgrade()
     {
         // The current shoot rate level sets the upgrade price in ShopController.upgrade.
-        int tmp = Weapons.weapons[shopController.id].shootRateLevel;
-        shopController.upgrade(tmp, "shootRate");
+        int level = Weapons.weapons[shopController.id].shootRateLevel;
+        shopController.upgrade(level, "shootRate");
     }
 
     public void switchButton(bool active)
