@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Upgrade bar for accuracy. Unlike the other stat bars, the fill is inverted, so a lower value
+/// Upgrade bar for accuracy. As in the reload time bar, the fill is inverted, so a lower value
 /// shows a fuller bar.
 /// </summary>
 public class Accuracy : MonoBehaviour
