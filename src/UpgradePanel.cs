@@ -1,5 +1,3 @@
-using UnityEngine.Events;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -70,70 +68,70 @@ public class UpgradePanel : MonoBehaviour
 
     private void updateCapacity()
     {
-        var edition = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "CapacityLevel", 0);
+        var level = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "CapacityLevel", 0);
 
         for (int i = 0; i < 5; i++)
         {
             capacityLevels[i].sprite = levelSprite;
         }
 
-        for (int i = 0; i < edition; i++)
+        for (int i = 0; i < level; i++)
         {
             capacityLevels[i].sprite = levelSpriteFill;
         }
 
-        capacityBtn.interactable = edition < 5;
+        capacityBtn.interactable = level < 5;
     }
 
     private void updateMinersDamage()
     {
-        var edition = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "MinersDamageLevel", 0);
+        var level = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "MinersDamageLevel", 0);
 
         for (int i = 0; i < 5; i++)
         {
             minersDamageLevels[i].sprite = levelSprite;
         }
 
-        for (int i = 0; i < edition; i++)
+        for (int i = 0; i < level; i++)
         {
             minersDamageLevels[i].sprite = levelSpriteFill;
         }
 
-        minersDamageBtn.interactable = edition < 5;
+        minersDamageBtn.interactable = level < 5;
     }
 
     private void updateMinersSpeed()
     {
-        var edition = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "MinersSpeedLevel", 0);
+        var level = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "MinersSpeedLevel", 0);
 
         for (int i = 0; i < 5; i++)
         {
             minersSpeedLevels[i].sprite = levelSprite;
         }
 
-        for (int i = 0; i < edition; i++)
+        for (int i = 0; i < level; i++)
         {
             minersSpeedLevels[i].sprite = levelSpriteFill;
         }
 
-        minersSpeedBtn.interactable = edition < 5;
+        minersSpeedBtn.interactable = level < 5;
     }
 
     private void updateTouchPower()
     {
-        var edition = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "TouchLevel", 0);
+        var level = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + "TouchLevel", 0);
 
         for (int i = 0; i < 5; i++)
         {
             touchPowerLevels[i].sprite = levelSprite;
         }
 
-        for (int i = 0; i < edition; i++)
+        for (int i = 0; i < level; i++)
         {
             touchPowerLevels[i].sprite = levelSpriteFill;
         }
 
-        touchPowerBtn.interactable = edition < 5;
+        touchPowerBtn.interactable = level < 5;
     }
 
     public void upgradeCapacity()
@@ -242,12 +240,12 @@ public class UpgradePanel : MonoBehaviour
         ResType.Iron, ResType.Uranium, cost * 1000, cost * 10, cost, (int)(cost * 1.25f), Localisation.instance.localDictionary["mine_upgrade_touch"]);
     }
 
-    private int getCost(string name)
+    private int getCost(string levelKey)
     {
-        int edition = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + name, 0);
+        int level = PlayerPrefsUtility.GetEncryptedInt(mine.currentType.ToString() + levelKey, 0);
         int cost = 0;
 
-        for (int i = 1; i <= edition; i++)
+        for (int i = 1; i <= level; i++)
         {
             cost += i;
         }
