@@ -32,11 +32,6 @@ public class ADSManager : MonoBehaviour {
     UnityAction rewardEvent = delegate { 
     };
 
-    /// <summary>
-    /// Never read or written in the shown code.
-    /// </summary>
-    private static UnityAction hh;
-
     public static bool isReady {
         get {
             return Advertisement.IsReady(rewardId);
