@@ -126,10 +126,10 @@ public class Mine : MonoBehaviour
 
         // Resumes a multiplier started before the scene was left for what is left of its window.
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) != string.Empty) {
-            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
-            int seconds1 = (int)dt1.TotalSeconds;
+            var sinceStart = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
+            int secondsSinceStart = (int)sinceStart.TotalSeconds;
 
-            leftMultiplierSeconds = multiplierTime - seconds1;
+            leftMultiplierSeconds = multiplierTime - secondsSinceStart;
             
             if (leftMultiplierSeconds > 0) {
                 multiplier = 2;
@@ -145,7 +145,7 @@ public class Mine : MonoBehaviour
     /// leaves Iron selected.
     /// </summary>
     private void load() {
-        Vector3 temp = Vector3.zero;
+        Vector3 position = Vector3.zero;
 
         mineStoreys = new MineStorey[mineNames.Length];
         oreBlockControllers = new OreBlockController[mineNames.Length];
@@ -155,9 +155,9 @@ public class Mine : MonoBehaviour
             // Iron after the loop.
             currentType = (OreType)i;
 
-            temp.y = -i * distanceBetweenMines;
+            position.y = -i * distanceBetweenMines;
 
-            mineStoreys[i] = Instantiate(mineStoreyObjects[i], temp, new Quaternion()).GetComponent<MineStorey>();
+            mineStoreys[i] = Instantiate(mineStoreyObjects[i], position, new Quaternion()).GetComponent<MineStorey>();
 
             mineStoreys[i].set
             (

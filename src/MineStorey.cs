@@ -81,13 +81,10 @@ public class MineStorey : MonoBehaviour
         if (PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty) == string.Empty) {
             oreBlock.set(damage, GetComponent<MineWagon>());
         } else {
-            var dt1 = DateTime.UtcNow - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
-            int seconds1 = (int)dt1.TotalSeconds;
-            
-            var dt2 = DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty), CultureInfo.InvariantCulture) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
-            int seconds2 = (int)dt2.TotalSeconds;
+            var startToLastVisit = DateTime.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.LastMineVisit, string.Empty), CultureInfo.InvariantCulture) - DateTime.Parse(PlayerPrefsUtility.GetEncryptedString("StartMultiplier", string.Empty), CultureInfo.InvariantCulture);
+            int secondsStartToLastVisit = (int)startToLastVisit.TotalSeconds;
 
-            leftMultiplierSeconds = mine.multiplierTime - seconds2;
+            leftMultiplierSeconds = mine.multiplierTime - secondsStartToLastVisit;
 
             // The stored window had already ended at the last visit, so there is no bonus.
             if (leftMultiplierSeconds <= 0) {
