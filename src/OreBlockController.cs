@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 /// <summary>
 /// A breakable ore block: taps and miners lower its health, and each break puts one ore into the
@@ -62,7 +61,7 @@ public class OreBlockController : MonoBehaviour
         this.mineWagon = mineWagon;
         
         // (int)damage is divided by health, so integer division drops any partial block.
-        PlayerPrefsUtility.AddEncryptedInt(type.ToString() + "OreCollected", Mathf.Min((int)(PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "CapacityLevel", 0) * 100) - PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "OreCollected", 0),
+        PlayerPrefsUtility.AddEncryptedInt(type.ToString() + "OreCollected", Mathf.Min(PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "CapacityLevel", 0) * 100 - PlayerPrefsUtility.GetEncryptedInt(type.ToString() + "OreCollected", 0),
                                                                                 (int)damage / health));
 
         currentHealth = (health - damage % health) / health;
