@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,9 +39,9 @@ public class MinesNavigator : MonoBehaviour
 		}
 	}
 
-	private IEnumerator _transfer(string collectName, string sceneName)
+	private IEnumerator _transfer(string triggerName, string sceneName)
 	{
-		Camera.main.GetComponent<Animator>().SetTrigger (collectName);
+		Camera.main.GetComponent<Animator>().SetTrigger (triggerName);
 		// Gives the camera animation 0.9 seconds before the scene loads.
 		yield return new WaitForSeconds(0.9f);
 		LoadManager.instance.loadScene (sceneName);
