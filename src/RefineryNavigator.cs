@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -43,7 +42,7 @@ public class RefineryNavigator : MonoBehaviour
     /// <summary>
     /// Ignored during the tutorial so the player cannot leave the panel the tutorial expects.
     /// </summary>
-    public void showPanel(int type)
+    public void showPanel(int index)
     {
         if (isTutorial)
         {
@@ -53,8 +52,8 @@ public class RefineryNavigator : MonoBehaviour
         {
             panels[i].SetActive(false);
         }
-        panels[type].SetActive(true);
-        currentIndex = type;
+        panels[index].SetActive(true);
+        currentIndex = index;
         StartCoroutine(swapAnim(0.01f));
     }
     public void toBase()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -360,11 +359,11 @@ public class RefineryOreToRes : MonoBehaviour
         adsButton.interactable = false;
         adsChecker.gameObject.SetActive(true);
         adsChecker.cancelEvent = delegate { adsButton.interactable = true; adsChecker.gameObject.SetActive(false); } ;
-        adsChecker.adsEvent = delegate {showAds1(); };
+        adsChecker.adsEvent = delegate {playRewardVideo(); };
     }
 
 
-    private void showAds1()
+    private void playRewardVideo()
     {
         ADSManager.instance.showRewardVideo(new UnityAction(() =>
         {
