@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using System.Linq;
 
 /// <summary>
 /// Key names and helpers for encrypted PlayerPrefs save data: first-run defaults, backups and

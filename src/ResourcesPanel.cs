@@ -169,7 +169,7 @@ public class ResourcesPanel : MonoBehaviour
 		// nothing is, and every short one flashes.
 		var isEnough = true;
 
-		if(PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits.ToString()) < credits)
+		if(PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits) < credits)
 		{
 			isEnough = false;
 			StartCoroutine(notEnoughShow(creditsText.transform.parent.GetComponent<Image>()));
