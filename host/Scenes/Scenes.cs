@@ -1,7 +1,5 @@
 // The scenes in build order, as the engine would load them. Each is built in code with only what
 // the scripts look up or bind.
-using System;
-using UnityEngine;
 using UnityStandIn;
 
 namespace Host
@@ -18,14 +16,6 @@ namespace Host
             Engine.RegisterScene("Game", Game);
             Engine.RegisterScene("Mine", Mine);
             Engine.RegisterScene("Refinery", Refinery);
-        }
-
-        /// <summary>A scene whose contents are not built yet: its canvas and loader only.</summary>
-        internal static void Bare()
-        {
-            var canvas = Build.Canvas();
-            Common.Loader();
-            Build.MainCamera(new Vector3(0, 0, -10));
         }
     }
 }
