@@ -1,7 +1,6 @@
 // One run of the game as the host drives it: the input commands of README, each run over frames of
 // 1/60 s. Tests drive the same calls.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -48,7 +47,7 @@ namespace Host
         /// <summary>The active object at a name or the end of its path (NAME#N: the Nth of several), or null.</summary>
         public static GameObject Find(string path)
         {
-            int hash = path.LastIndexOf('#'), n = 1;
+            int hash = path.LastIndexOf('#'), n;
             if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
             else n = 1;
             return Engine.LiveObjects().Where(g => g.activeInHierarchy && Engine.PathMatches(g, path)).Skip(n - 1).FirstOrDefault();
