@@ -1,4 +1,4 @@
-// Mission select (job 8): the player's path through the LevelChoser scene, then the rules it rests on.
+// Mission select: the player's path through the LevelChoser scene, then the rules it rests on.
 using System;
 using System.Linq;
 using Host;

@@ -1,9 +1,8 @@
-// The Mine (job 11, with the rewarded ad of job 15): taps and miners, the wagon, floors, upgrades,
+// The Mine (with its rewarded ad): taps and miners, the wagon, floors, upgrades,
 // the ad multiplier and the ore mined while away.
 using System;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 

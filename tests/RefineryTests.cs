@@ -1,9 +1,8 @@
-// The refinery (job 12, with the rewarded ads of job 15): iron refined over real time, sped up by
+// The refinery (with its rewarded ads): iron refined over real time, sped up by
 // an ad or diamonds, collected; state kept across visits and restarts.
 using System;
 using Host;
 using UnityEngine.Advertisements;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests

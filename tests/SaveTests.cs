@@ -1,4 +1,4 @@
-// Jobs 14 and 17: save protection (visit time and dated backups on pause, rollback when the clock
+// Save protection (visit time and dated backups on pause, rollback when the clock
 // went back) and posting crash logs and backups.
 using System;
 using System.Linq;

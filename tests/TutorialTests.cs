@@ -1,4 +1,4 @@
-// The first-run tutorial (job 13): the whole run through every scene, the buildings each Base phase
+// The first-run tutorial: the whole run through every scene, the buildings each Base phase
 // opens, the resume from the last Base phase and the end flag.
 using System;
 using System.Collections.Generic;
