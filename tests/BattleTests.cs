@@ -1,10 +1,8 @@
-// The battle (jobs 9 and 10) through the host's Game scene: the player's turning, firing and taps,
+// The battle through the host's Game scene: the player's turning, firing and taps,
 // and the rules they rest on (mission ends, waves, weapons, the base and the drone, boosters, pause).
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.UI;
-using UnityStandIn;
 using Xunit;
 
 namespace Tests
@@ -164,11 +162,10 @@ namespace Tests
             var s = Battle(mission, spawnEvery: 0.2f);
             if (mission == 12) { s.Wait(1); foreach (var e in Alive) if (e.hitBox) e.hitBox.getHit(100); }
             Assert.Equal(end, PlayOut(s, kill));
-            var gm = GM;
             int credits = PlayerPrefsUtility.GetEncryptedInt(RegistryManager.Credits);
             bool won = end == "Mission complete!";
             Assert.Equal(won, PlayerPrefsUtility.GetEncryptedString(RegistryManager.completedMissions).Split('/').Last() == mission.ToString());
-            if (mission == 12) Assert.True(credits > 30000 && credits == gm.credits);
+            if (mission == 12) Assert.True(credits > 30000 && credits == GM.credits);
             else Assert.Equal(won ? 30000 + int.Parse(PlayerPrefsUtility.GetEncryptedString(RegistryManager.currentMissionReward).Split('/')[0].Split(':')[1]) : 30000, credits);
             if (won) return;
             s.Run("key Escape");

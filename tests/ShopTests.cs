@@ -3,7 +3,6 @@ using Host;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using UnityStandIn;
 using Xunit;
 
 namespace Tests
