@@ -18,7 +18,7 @@ namespace UnityStandIn
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null) return (UnityEngine.Object)CloneObjectFields(original, new Dictionary<UnityEngine.Object, UnityEngine.Object>());
+            if (srcGo == null) return CloneObjectFields(original, new Dictionary<UnityEngine.Object, UnityEngine.Object>());
             var map = new Dictionary<UnityEngine.Object, UnityEngine.Object>();
             GameObject copy;
             int scene = parent != null ? parent.gameObject.sceneId : Engine.SceneForNewObjects;
@@ -59,9 +59,9 @@ namespace UnityStandIn
             }
             foreach (Transform child in src.transform)
             {
-                var dc = CloneTree(child.gameObject, map);
-                dc.transform.m_Parent = dst.transform;
-                dst.transform.children.Add(dc.transform);
+                var childCopy = CloneTree(child.gameObject, map);
+                childCopy.transform.m_Parent = dst.transform;
+                dst.transform.children.Add(childCopy.transform);
             }
             return dst;
         }
@@ -80,12 +80,12 @@ namespace UnityStandIn
         {
             foreach (var f in SerializedFields(src.GetType()))
             {
-                var v = Clone(f.GetValue(src), f.FieldType, map);
+                var v = Clone(f.GetValue(src), map);
                 if (v != Skip) f.SetValue(dst, v);
             }
         }
 
-        static object CloneObjectFields(UnityEngine.Object src, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+        static UnityEngine.Object CloneObjectFields(UnityEngine.Object src, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
             var dst = (UnityEngine.Object)Activator.CreateInstance(src.GetType(), true);
             CopyFields(src, dst, map);
@@ -98,7 +98,7 @@ namespace UnityStandIn
             return t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.FullName.StartsWith("System") && t.Assembly != typeof(object).Assembly;
         }
 
-        static object Clone(object value, Type declared, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
+        static object Clone(object value, Dictionary<UnityEngine.Object, UnityEngine.Object> map)
         {
             if (value == null) return null;
             if (value is UnityEngine.Object o) return map.TryGetValue(o, out var m) ? m : o;
@@ -108,14 +108,13 @@ namespace UnityStandIn
             {
                 var et = type.GetElementType();
                 var copy = Array.CreateInstance(et, array.Length);
-                for (int i = 0; i < array.Length; i++) { var v = Clone(array.GetValue(i), et, map); copy.SetValue(v == Skip ? null : v, i); }
+                for (int i = 0; i < array.Length; i++) { var v = Clone(array.GetValue(i), map); copy.SetValue(v == Skip ? null : v, i); }
                 return copy;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var et = type.GetGenericArguments()[0];
                 var copy = (IList)Activator.CreateInstance(type);
-                foreach (var item in (IList)value) { var v = Clone(item, et, map); copy.Add(v == Skip ? null : v); }
+                foreach (var item in (IList)value) { var v = Clone(item, map); copy.Add(v == Skip ? null : v); }
                 return copy;
             }
             if (Serializable(type))
