@@ -337,7 +337,7 @@ namespace UnityStandIn
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     if (colliders[i].go == colliders[j].go) continue;
-                    if (!Touch(boxes[i], boxes[j]) || !colliders[i].Overlaps(colliders[j])) continue;
+                    if (!BoxesTouch(boxes[i], boxes[j]) || !colliders[i].Overlaps(colliders[j])) continue;
                     var key = (Math.Min(colliders[i].id, colliders[j].id), Math.Max(colliders[i].id, colliders[j].id));
                     now.Add(key);
                     if (touching.Contains(key)) continue;
@@ -349,7 +349,7 @@ namespace UnityStandIn
         }
         static Vector3 Min(Vector3[] p) { return new Vector3(p.Min(v => v.x), p.Min(v => v.y), p.Min(v => v.z)); }
         static Vector3 Max(Vector3[] p) { return new Vector3(p.Max(v => v.x), p.Max(v => v.y), p.Max(v => v.z)); }
-        static bool Touch((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
+        static bool BoxesTouch((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
         {
             return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
         }
