@@ -48,10 +48,9 @@ namespace UnityEngine
             normal = Vector3.zero;
             // A ray that starts inside the box does not hit it, as in the engine.
             if (tmin < 0 || tmax < tmin) return -1;
-            double hitT = tmin;
             var local = new Vector3(); local[axis] = d[axis] > 0 ? -1 : 1;
             normal = transform.TransformDirection(local).normalized;
-            return (float)hitT;
+            return (float)tmin;
         }
 
         internal Vector3 ClosestPoint(Vector3 p)
@@ -162,7 +161,7 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
             return Engine.LiveObjects().SelectMany(g => g.components).OfType<Collider>()
-                .Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0).ToList().Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+                .Where(c => c.Live && (layerMask & (1 << c.gameObject.layer)) != 0).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
     }
 }
