@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using UnityStandIn;
-using UnityEngine;
 
 namespace UnityEngine
 {
@@ -14,19 +13,18 @@ namespace UnityEngine
     public static class InputDriver
     {
         public static void SetKey(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
-        public static bool KeyHeld(KeyCode key) { return Input.keys.Contains(key); }
         /// <summary>The object the pointer is held down on (a held Selectable reads IsPressed).</summary>
         public static GameObject Pressed;
         /// <summary>The pointer (mouse button 0 and the first touch) down or up at a screen position.</summary>
         public static void SetPointer(bool down, Vector2 position)
         {
             bool was = Input.lastMouse;
-            var last = Input.mousePosition;
+            Vector2 last = Input.mousePosition;
             Input.mouse = down;
             Input.mousePosition = position;
             if (!down && !was) { Input.touchArray = new Touch[0]; return; }
-            var phase = down && !was ? TouchPhase.Began : !down ? TouchPhase.Ended : (Vector2)last == position ? TouchPhase.Stationary : TouchPhase.Moved;
-            Input.touchArray = new[] { new Touch { fingerId = 0, position = position, deltaPosition = position - (Vector2)last, phase = phase, tapCount = 1 } };
+            var phase = down && !was ? TouchPhase.Began : !down ? TouchPhase.Ended : last == position ? TouchPhase.Stationary : TouchPhase.Moved;
+            Input.touchArray = new[] { new Touch { fingerId = 0, position = position, deltaPosition = position - last, phase = phase, tapCount = 1 } };
         }
     }
 

@@ -2,7 +2,6 @@
 // local and world pose composed as the engine composes them.
 using System.Collections;
 using System.Collections.Generic;
-using UnityStandIn;
 
 namespace UnityEngine
 {
