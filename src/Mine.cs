@@ -133,7 +133,7 @@ public class Mine : MonoBehaviour
             
             if (leftMultiplierSeconds > 0) {
                 multiplier = 2;
-                StartCoroutine(disableMultiplayer(leftMultiplierSeconds));
+                StartCoroutine(disableMultiplier(leftMultiplierSeconds));
             }
         }
 
@@ -303,7 +303,7 @@ public class Mine : MonoBehaviour
             doubleUpBtn.interactable = true;
             adsChecker.gameObject.SetActive(false);
             multiplier = 2;
-            StartCoroutine(disableMultiplayer(multiplierTime));
+            StartCoroutine(disableMultiplier(multiplierTime));
             // Read back with DateTime.Parse in Start and MineStorey.calculateDamage, so the write
             // and parse formats must agree.
             PlayerPrefsUtility.SetEncryptedString("StartMultiplier", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
@@ -383,7 +383,7 @@ public class Mine : MonoBehaviour
     /// Resets multiplier to 1 after the delay unless a newer ad reward started another window in
     /// the meantime.
     /// </summary>
-    public IEnumerator disableMultiplayer(int seconds) {
+    public IEnumerator disableMultiplier(int seconds) {
         int window = ++multiplierWindows;
         yield return new WaitForSeconds(seconds);
         if (window == multiplierWindows)

@@ -780,7 +780,7 @@ public class ShopController : MonoBehaviour {
     /// <summary>
     /// Hides every stat upgrade button, unlike the booster locks, even outside the tutorial.
     /// </summary>
-    public void setInactiveGunUpgarde()
+    public void setInactiveGunUpgrade()
     {
         accuracy.switchButton(false);
         damage.switchButton(false);

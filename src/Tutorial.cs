@@ -756,7 +756,7 @@ public class Tutorial : MonoBehaviour
 			case 10:
 				switch (tutorialSubphase) {
 				case 1:
-					shop.setInactiveGunUpgarde ();
+					shop.setInactiveGunUpgrade ();
 						shop.upgadeButton.transform.GetChild (0).gameObject.SetActive (false);
 						InputManager.instance.swipeRightAction = delegate {
 							InputManager.instance.swipeRightAction = delegate {};
