@@ -37,7 +37,7 @@ public class Connect : MonoBehaviour {
 
         form.AddField("backup", backup);
 
-        // backupURL stays empty in the shown code.
+        // backupURL stays empty.
         WWW www = new WWW(backupURL, form);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
