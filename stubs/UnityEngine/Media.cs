@@ -174,12 +174,6 @@ namespace UnityEngine
             if (hh == 0f) return new Vector3(Screen.width / 2f, Screen.height / 2f, local.z);
             return new Vector3((local.x / hw + 1f) / 2f * Screen.width, (local.y / hh + 1f) / 2f * Screen.height, local.z);
         }
-
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward);
-            return new Ray(transform.position, ScreenToWorldPoint(new Vector3(p.x, p.y, 1f)) - transform.position);
-        }
     }
 
     public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }

@@ -50,8 +50,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
-    public class Outline : MonoBehaviour { public Color effectColor = Color.black; }
-
     public class Selectable : EventSystems.UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
@@ -109,7 +107,6 @@ namespace UnityEngine.UI
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public float value { get { return m_Value; } set { Set(value); } }
-        public float normalizedValue { get { return Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); } }
 
         void Set(float v)
         {
