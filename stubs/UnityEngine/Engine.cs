@@ -284,10 +284,6 @@ namespace UnityStandIn
         {
             invokes.Add((owner, method, Time.time + time, repeat));
         }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
 
         static void RunInvokes()
         {
