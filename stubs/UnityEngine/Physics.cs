@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: box colliders, rigidbodies, Physics.Raycast and OverlapSphere
+// Stand-in for the Unity engine: box colliders, Physics.Raycast and OverlapSphere
 // against the enabled colliders of active objects, and the overlap test behind OnCollisionEnter.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         public bool isTrigger;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal virtual Vector3 Center { get { return Vector3.zero; } }
         internal virtual Vector3 Size { get { return Vector3.one; } }
         internal bool Live { get { return m_Enabled && go.IsLive && go.activeInHierarchy; } }
@@ -86,22 +85,6 @@ namespace UnityEngine
         internal override Vector3 Size { get { return size; } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Vector3 Center { get { return center; } }
-        internal override Vector3 Size { get { return Vector3.one * radius * 2f; } }
-    }
-
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity, angularVelocity;
-        public bool isKinematic, useGravity = true;
-        public float mass = 1f;
-        public void AddForce(Vector3 force) { velocity += force / mass; }
-    }
-
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
@@ -109,19 +92,12 @@ namespace UnityEngine
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
-
-    public class ContactPoint { public Vector3 point, normal; }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
 
     public static class Physics
@@ -148,10 +124,6 @@ namespace UnityEngine
                 hitInfo = new RaycastHit { collider = c, distance = d, point = origin + dir * d, normal = normal };
             }
             return hitInfo.collider != null;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask);
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
