@@ -11,7 +11,7 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+        public bool interactable = true, ignoreParentGroups;
     }
 }
 
@@ -25,36 +25,28 @@ namespace UnityEngine.UI
     public class Graphic : EventSystems.UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
     }
 
     public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public Sprite sprite, overrideSprite;
+        public enum Type { Simple, Filled }
+        public Sprite sprite;
         public Type type;
-        public bool preserveAspect;
         [SerializeField] float m_FillAmount = 1f;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic { public Texture texture; }
-
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
     public class Selectable : EventSystems.UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         protected bool IsPressed() { return isActiveAndEnabled && IsInteractable() && InputDriver.Pressed == gameObject; }
 
@@ -82,7 +74,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group;
         [SerializeField] bool m_IsOn;
         public bool isOn
         {
@@ -96,15 +87,12 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : EventSystems.UIBehaviour { public bool allowSwitchOff; }
-
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         [SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
         public bool wholeNumbers;
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public float value { get { return m_Value; } set { Set(value); } }
 
@@ -122,16 +110,9 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-        public RectTransform content, viewport;
-        public bool horizontal = true, vertical = true;
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
     }
 
-    public class LayoutGroup : EventSystems.UIBehaviour { public RectOffset padding = new RectOffset(); }
+    public class LayoutGroup : EventSystems.UIBehaviour { }
     public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    [Serializable]
-    public class RectOffset { public int left, right, top, bottom; }
 }
