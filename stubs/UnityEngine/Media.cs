@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Camera (a plain pinhole projection), and, as plain records that
-// nothing depends on, Animator, Animation, ParticleSystem, AudioSource, AudioClip, Sprite,
-// Material and Renderer. A record keeps what was asked of it so that a test can read it; an
+// nothing depends on, Animator, ParticleSystem, AudioSource, AudioClip, Sprite and Renderer.
+// A record keeps what was asked of it so that a test can read it; an
 // Animator also calls the animation events that the host gives it.
 using System;
 using System.Collections.Generic;
@@ -10,26 +10,19 @@ using UnityStandIn;
 namespace UnityEngine
 {
     public class Sprite : Object { }
-    public class Material : Object { public Color color = Color.white; }
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
 
-    public class AudioClip : Object
-    {
-        public float length = 1f;
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop;
         public float volume = 1f, pitch = 1f;
         public bool isPlaying { get; private set; }
         /// <summary>Every clip this source or PlayClipAtPoint was asked to play, in order.</summary>
         public static readonly List<AudioClip> Played = new List<AudioClip>();
         public void Play() { isPlaying = clip != null; Played.Add(clip); }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { Played.Add(c); }
         public void PlayOneShot(AudioClip c, float volumeScale) { Played.Add(c); }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { Played.Add(c); }
@@ -50,24 +43,9 @@ namespace UnityEngine
             Triggers.Add(name);
             foreach (var e in events) if (e.trigger == name) Engine.Invoke(e.target, e.method, e.seconds, -1f);
         }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) ? (int)v : 0; }
-        public void Play(string stateName) { Triggers.Add(stateName); }
-        public void Play(string stateName, int layer) { Triggers.Add(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Triggers.Add(stateName); }
-    }
-
-    public class Animation : Behaviour
-    {
-        public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
-        public bool Play(string name) { isPlaying = true; return true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public class ParticleSystem : Component
@@ -75,11 +53,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int Emitted { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void Clear() { }
         public void Emit(int count) { Emitted += count; }
         public float NoiseStrength { get; internal set; }
         public NoiseModule noise { get { return new NoiseModule { system = this }; } }
@@ -94,9 +67,7 @@ namespace UnityEngine
     /// <summary>The scene's fog, as a plain record.</summary>
     public static class RenderSettings
     {
-        public static bool fog;
         public static float fogStartDistance, fogEndDistance = 300f;
-        public static Color fogColor;
     }
 
     public static class RectTransformUtility
@@ -127,23 +98,13 @@ namespace UnityEngine
         }
     }
 
-    public class Renderer : Component
-    {
-        [SerializeField] bool m_Enabled = true;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Material material = new Material();
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-    }
-    public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+    public class Renderer : Component { }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public float fieldOfView = 60f, orthographicSize = 5f;
         public bool orthographic;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         public static Camera main
         {
@@ -175,6 +136,4 @@ namespace UnityEngine
             return new Vector3((local.x / hw + 1f) / 2f * Screen.width, (local.y / hh + 1f) / 2f * Screen.height, local.z);
         }
     }
-
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
 }
