@@ -17,7 +17,6 @@ namespace UnityStandIn
         public const int PrefabScene = -1, DontDestroyScene = -2;
         /// <summary>The player prefs file; null keeps them in memory only.</summary>
         public static string PrefsPath;
-        public static bool QuitRequested;
         /// <summary>What Debug.Log was given, and every exception a message threw.</summary>
         public static readonly List<string> Log = new List<string>();
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -26,7 +25,6 @@ namespace UnityStandIn
         public static readonly List<string> SceneNames = new List<string>();
 
         internal static int ActiveSceneId;
-        internal static float SceneLoadTime;
         static string activeSceneName;
         static int lastSceneId, suspended, prefabDepth;
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
@@ -50,7 +48,7 @@ namespace UnityStandIn
             objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); touching.Clear();
             builders.Clear(); SceneNames.Clear(); Log.Clear(); Errors.Clear();
             SceneManager.ClearListeners();
-            pendingLoad = null; PointerTarget = null; QuitRequested = false;
+            pendingLoad = null; PointerTarget = null;
             activeSceneName = null; ActiveSceneId = 0; suspended = prefabDepth = 0;
             Time.timeScale = 1f; Time.time = Time.unscaledTime = 0f; Time.frameCount = 0;
             Input.keys.Clear(); Input.lastKeys.Clear(); Input.mouse = Input.lastMouse = false; Input.touchArray = new Touch[0];
@@ -313,7 +311,6 @@ namespace UnityStandIn
             foreach (var go in objects.Where(o => o.sceneId == ActiveSceneId && o.transform.parent == null).ToList()) DestroyNow(go);
             ActiveSceneId = ++lastSceneId;
             activeSceneName = op.sceneName;
-            SceneLoadTime = Time.time;
             suspended++;
             int first = objects.Count;
             try { builders[op.sceneName](); } finally { suspended--; }

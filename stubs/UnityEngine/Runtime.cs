@@ -39,8 +39,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - Engine.SceneLoadTime; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -57,8 +55,6 @@ namespace UnityEngine
     public class Gyroscope
     {
         public bool enabled;
-        public Quaternion attitude = Quaternion.identity;
-        public Vector3 rotationRate, rotationRateUnbiased, gravity = new Vector3(0, -1, 0), userAcceleration;
     }
 
     public enum KeyCode
@@ -79,34 +75,26 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static Touch[] touches { get { return (Touch[])touchArray.Clone(); } }
         public static int touchCount { get { return touchArray.Length; } }
-        public static Touch GetTouch(int index) { return touchArray[index]; }
         public static Gyroscope gyro { get; } = new Gyroscope();
-        public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastKeys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouse && !lastMouse; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouse && lastMouse; }
-        public static bool anyKey { get { return keys.Count > 0 || mouse; } }
     }
 
     public static class Screen
     {
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
-        public static float dpi { get { return 160f; } }
-        public static int sleepTimeout;
     }
 
-    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static SystemLanguage systemLanguage
         {
             get
@@ -118,21 +106,17 @@ namespace UnityEngine
                 return lang.StartsWith("ru", StringComparison.OrdinalIgnoreCase) ? SystemLanguage.Russian : SystemLanguage.English;
             }
         }
-        public static void Quit() { Engine.QuitRequested = true; }
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get { return "Stand-in device"; } }
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Engine.Log.Add(message?.ToString()); }
-        public static void LogWarning(object message) { Engine.Log.Add(message?.ToString()); }
         public static void LogError(object message) { Engine.Log.Add(message?.ToString()); Console.Error.WriteLine(message); }
-        public static void LogException(Exception e) { Console.Error.WriteLine(e); }
     }
 
     public static class PlayerPrefs
@@ -165,18 +149,11 @@ namespace UnityEngine
             if (loadedFrom != null) File.WriteAllText(loadedFrom, JsonSerializer.Serialize(values));
         }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Put(key, value); }
-        public static void SetFloat(string key, float value) { Put(key, value); }
         public static void SetString(string key, string value) { Put(key, value); }
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
-        }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         }
         public static string GetString(string key, string defaultValue = "")
         {
@@ -196,15 +173,11 @@ namespace UnityEngine
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
             return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } : null;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
