@@ -28,7 +28,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -36,24 +35,6 @@ namespace UnityEngine
         public object Current { get { return null; } }
         public bool MoveNext() { return keepWaiting; }
         public void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-        public override bool keepWaiting { get { return Time.unscaledTime < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction
@@ -68,20 +49,17 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         /// <summary>Every request made, in order: its URL and its form's fields.</summary>
         public static readonly List<KeyValuePair<string, Dictionary<string, string>>> Requests = new List<KeyValuePair<string, Dictionary<string, string>>>();
         public string url { get; private set; }
         public string error { get; private set; }
         public string text { get; private set; } = "";
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
 
-        public WWW(string url) : this(url, new WWWForm()) { }
         public WWW(string url, WWWForm form)
         {
             this.url = url;
@@ -107,21 +85,17 @@ namespace UnityEngine
                 error = e.GetBaseException().Message;
             }
         }
-        public void Dispose() { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        internal int handle;
-        public bool isLoaded { get { return handle != 0; } }
-        public bool IsValid() { return handle != 0; }
     }
 
     public static class SceneManager
@@ -134,10 +108,7 @@ namespace UnityEngine.SceneManagement
             foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
                 Engine.Call(() => handler(scene, LoadSceneMode.Single));
         }
-        public static Scene GetActiveScene() { return Engine.SceneOf(Engine.ActiveSceneId); }
-        public static int sceneCountInBuildSettings { get { return Engine.SceneNames.Count; } }
         public static void LoadScene(string sceneName) { Engine.RequestLoad(sceneName, false); }
-        public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(Engine.SceneNames[sceneBuildIndex], false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.RequestLoad(sceneName, true); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.RequestLoad(Engine.SceneNames[sceneBuildIndex], true); }
     }

@@ -68,8 +68,8 @@ namespace UnityStandIn
         public static List<GameObject> LiveObjects() { return objects.FindAll(o => o.IsLive); }
         internal static Scene SceneOf(int id)
         {
-            if (id == ActiveSceneId) return new Scene { name = activeSceneName, buildIndex = SceneNames.IndexOf(activeSceneName), handle = id };
-            return new Scene { name = id == DontDestroyScene ? "DontDestroyOnLoad" : null, buildIndex = -1, handle = id };
+            if (id == ActiveSceneId) return new Scene { name = activeSceneName, buildIndex = SceneNames.IndexOf(activeSceneName) };
+            return new Scene { name = id == DontDestroyScene ? "DontDestroyOnLoad" : null, buildIndex = -1 };
         }
         public static bool PathMatches(GameObject go, string path)
         {
