@@ -5,7 +5,7 @@ using System;
 namespace UnityEngine.Advertisements
 {
     public enum ShowResult { Failed, Skipped, Finished }
-    public enum PlacementState { Ready, NotAvailable, Disabled, Waiting, NoFill }
+    public enum PlacementState { Ready, Waiting }
 
     public class ShowOptions
     {
@@ -18,12 +18,9 @@ namespace UnityEngine.Advertisements
         public static ShowResult NextResult = ShowResult.Finished;
         /// <summary>Not a Unity Ads member: how many videos were shown.</summary>
         public static int Shown;
-        public static bool isInitialized { get; private set; }
 
-        public static void Initialize(string gameId) { isInitialized = true; }
-        public static bool IsReady() { return true; }
+        public static void Initialize(string gameId) { }
         public static bool IsReady(string placementId) { return true; }
-        public static PlacementState GetPlacementState() { return PlacementState.Ready; }
         public static PlacementState GetPlacementState(string placementId) { return PlacementState.Ready; }
         public static void Show(string placementId, ShowOptions options)
         {
